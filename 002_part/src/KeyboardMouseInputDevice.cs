@@ -73,7 +73,7 @@ public class KeyboardMouseInputDevice : IInputDevice
 	public static bool					bIsActive = true;
 	public virtual bool					bIsConnected()
 	{
-		return false;
+		return true;
 	}
 
 	/// <summary>

@@ -122,7 +122,7 @@ public class XBox360ControllerDevice
 
 	public override bool P1ScrollDown()
 	{
-		return UnityEngine.Input.GetAxis(P1ShiftDownAxis) > 0.9f;
+		return UnityEngine.Input.GetAxis(P1ShiftDownAxis) < -0.9f;
 	}
 
 	public override bool P2ScrollUp()
@@ -132,7 +132,7 @@ public class XBox360ControllerDevice
 
 	public override bool P2ScrollDown()
 	{
-		return UnityEngine.Input.GetAxis(P2ShiftDownAxis) > 0.9f;
+		return UnityEngine.Input.GetAxis(P2ShiftDownAxis) < -0.9f;
 	}
 	#endregion
 }
