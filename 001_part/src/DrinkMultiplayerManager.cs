@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using eNetworkTarget = NetworkUtilities.eNetworkTarget;
-using eSpawnedObjects = NetworkUtilities.eSpawnedObjects;
 
 /// <summary>
 /// Wraps the shared MultiplayerManager for this game: one static Instance, plus the RPC pairs that

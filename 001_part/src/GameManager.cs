@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using PeerFinder;
+using static PeerFinder;
 
 public class GameManager : MonoBehaviour {
 
@@ -61,13 +61,13 @@ public class GameManager : MonoBehaviour {
 				TouchDashDrag.SetActive (false);
 				
 				if (bShowMovement) {
-					if (GameManager.Inst.MoveMode == GameManager.eMoveType.Button) {
+					if (GameManager.Inst.MoveMode == eMoveType.Buttons) {
 						TouchMoveButtons.SetActive (true);
 						TouchDashButtons.SetActive (true);
-					} else if (GameManager.Inst.MoveMode == GameManager.eMoveType.Corners) {
+					} else if (GameManager.Inst.MoveMode == eMoveType.Corners) {
 						TouchMoveCorners.SetActive (true);
 						TouchDashCorners.SetActive (true);
-					} else if (GameManager.Inst.MoveMode == GameManager.eMoveType.Drag) {
+					} else if (GameManager.Inst.MoveMode == eMoveType.Drag) {
 						TouchMoveDrag.SetActive (true);
 						TouchDashDrag.SetActive (true);
 					}
@@ -371,7 +371,6 @@ public class GameManager : MonoBehaviour {
 	// Screen
 	public Vector2 ScreenSize;
 	public Vector2 lastScreenSize;
-	public enum eMoveType { Button, Corners, Drag };
 	public eMoveType MoveMode;	
 	public float scale, scaledWidth, scaledHeight, designedScreenWidth, widthScale;
 	

@@ -223,7 +223,7 @@ public class MultiplayerManager : NetworkManager
 	/// </param>
 	public void OnPlayerDisconnected(NetworkPlayer Player)
 	{
-		GameManager.Inst.title.ConnectionLost(NetworkUtilities.ConnectionLostType.RemoteConnectionLost);
+		GameManager.Inst.title.ConnectionLost(NetworkUtilities.ConnectionLostType.LOST_ClientDisconnected);
 	}
 	
 	/// <summary>
@@ -234,7 +234,7 @@ public class MultiplayerManager : NetworkManager
 	/// </param>
 	public void OnDisconnectedFromServer(NetworkDisconnection Cause)
 	{
-		GameManager.Inst.title.ConnectionLost(NetworkUtilities.ConnectionLostType.LocalConnectionLost);
+		GameManager.Inst.title.ConnectionLost(NetworkUtilities.ConnectionLostType.LOST_ServerDisconnected);
 	}
 	
 	public override void Update ()

@@ -138,9 +138,9 @@ public class Options : MonoBehaviour
 
 	private bool bP2PressedAny;
 
-	private InputManager.InputDeviceType P1LastType = InputManager.InputDeviceType.KEYBOARD;
+	private InputManager.InputDeviceType P1LastType = InputManager.InputDeviceType.KeyboardAndMouse;
 
-	private InputManager.InputDeviceType P2LastType = InputManager.InputDeviceType.KEYBOARD;
+	private InputManager.InputDeviceType P2LastType = InputManager.InputDeviceType.KeyboardAndMouse;
 
 	private void OnEnable()
 	{
@@ -431,16 +431,16 @@ public class Options : MonoBehaviour
 	{
 		controlsPopup.SetActive(true);
 		Debug.Log(InputManager.GetInstance().GetLastInputDeviceType(0));
-		if (InputManager.GetInstance().GetLastInputDeviceType(0) != InputManager.InputDeviceType.KEYBOARD)
+		if (InputManager.GetInstance().GetLastInputDeviceType(0) != InputManager.InputDeviceType.KeyboardAndMouse)
 		{
 			P1Keyboard.Text = "Controller";
 			P1Quick.gameObject.SetActive(false);
 			P1Dash.gameObject.SetActive(true);
 			P1QuickUp.gameObject.SetActive(true);
 			P1QuickDown.gameObject.SetActive(true);
-			P1Dash.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.BUTTON_FIRE));
-			P1QuickUp.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.BUTTON_QUICKUP));
-			P1QuickDown.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.BUTTON_QUICKDOWN));
+			P1Dash.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.Global_Shift));
+			P1QuickUp.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.Controller_ShiftUp));
+			P1QuickDown.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.Controller_ShiftDown));
 		}
 		else
 		{
@@ -449,14 +449,14 @@ public class Options : MonoBehaviour
 			P1Dash.gameObject.SetActive(false);
 			P1QuickUp.gameObject.SetActive(false);
 			P1QuickDown.gameObject.SetActive(false);
-			P1Quick.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.BUTTON_FIRE));
+			P1Quick.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.Global_Shift));
 		}
-		P1Up.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.BUTTON_UP));
-		P1Down.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.BUTTON_DOWN));
-		P1Left.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.BUTTON_LEFT));
-		P1Right.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.BUTTON_RIGHT));
-		P1Jump.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.BUTTON_JUMP));
-		P1Start.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.BUTTON_PAUSE));
+		P1Up.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.Global_Up));
+		P1Down.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.Global_Down));
+		P1Left.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.Global_Left));
+		P1Right.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.Global_Right));
+		P1Jump.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.Global_A));
+		P1Start.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(true, InputDefines.ButtonMappingButtons.Global_Pause));
 		// Player 2 rows stay hidden until P2 presses any input while the popup is open.
 		if (!bP2PressedAny)
 		{
@@ -493,16 +493,16 @@ public class Options : MonoBehaviour
 			{
 				P2PressAnyText.gameObject.SetActive(false);
 			}
-			if (InputManager.GetInstance().GetLastInputDeviceType(1) != InputManager.InputDeviceType.KEYBOARD)
+			if (InputManager.GetInstance().GetLastInputDeviceType(1) != InputManager.InputDeviceType.KeyboardAndMouse)
 			{
 				P2Keyboard.Text = "Controller";
 				P2Quick.gameObject.SetActive(false);
 				P2Dash.gameObject.SetActive(true);
 				P2QuickUp.gameObject.SetActive(true);
 				P2QuickDown.gameObject.SetActive(true);
-				P2Dash.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.BUTTON_FIRE));
-				P2QuickUp.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.BUTTON_QUICKUP));
-				P2QuickDown.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.BUTTON_QUICKDOWN));
+				P2Dash.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.Global_Shift));
+				P2QuickUp.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.Controller_ShiftUp));
+				P2QuickDown.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.Controller_ShiftDown));
 			}
 			else
 			{
@@ -511,115 +511,115 @@ public class Options : MonoBehaviour
 				P2Dash.gameObject.SetActive(false);
 				P2QuickUp.gameObject.SetActive(false);
 				P2QuickDown.gameObject.SetActive(false);
-				P2Quick.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.BUTTON_FIRE));
+				P2Quick.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.Global_Shift));
 			}
-			P2Up.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.BUTTON_UP));
-			P2Down.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.BUTTON_DOWN));
-			P2Left.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.BUTTON_LEFT));
-			P2Right.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.BUTTON_RIGHT));
-			P2Jump.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.BUTTON_JUMP));
-			P2Start.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.BUTTON_PAUSE));
+			P2Up.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.Global_Up));
+			P2Down.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.Global_Down));
+			P2Left.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.Global_Left));
+			P2Right.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.Global_Right));
+			P2Jump.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.Global_A));
+			P2Start.Text = ShortenText(InputManager.GetInstance().GetCurrentBinding(false, InputDefines.ButtonMappingButtons.Global_Pause));
 		}
 	}
 
 	public void RemapP1Up()
 	{
-		StartCoroutine(Remap(P1Up, true, InputDefines.ButtonMappingButtons.BUTTON_UP));
+		StartCoroutine(Remap(P1Up, true, InputDefines.ButtonMappingButtons.Global_Up));
 	}
 
 	public void RemapP1Down()
 	{
-		StartCoroutine(Remap(P1Down, true, InputDefines.ButtonMappingButtons.BUTTON_DOWN));
+		StartCoroutine(Remap(P1Down, true, InputDefines.ButtonMappingButtons.Global_Down));
 	}
 
 	public void RemapP1Left()
 	{
-		StartCoroutine(Remap(P1Left, true, InputDefines.ButtonMappingButtons.BUTTON_LEFT));
+		StartCoroutine(Remap(P1Left, true, InputDefines.ButtonMappingButtons.Global_Left));
 	}
 
 	public void RemapP1Right()
 	{
-		StartCoroutine(Remap(P1Right, true, InputDefines.ButtonMappingButtons.BUTTON_RIGHT));
+		StartCoroutine(Remap(P1Right, true, InputDefines.ButtonMappingButtons.Global_Right));
 	}
 
 	public void RemapP1Jump()
 	{
-		StartCoroutine(Remap(P1Jump, true, InputDefines.ButtonMappingButtons.BUTTON_JUMP));
+		StartCoroutine(Remap(P1Jump, true, InputDefines.ButtonMappingButtons.Global_A));
 	}
 
 	public void RemapP1Quick()
 	{
-		StartCoroutine(Remap(P1Quick, true, InputDefines.ButtonMappingButtons.BUTTON_FIRE));
+		StartCoroutine(Remap(P1Quick, true, InputDefines.ButtonMappingButtons.Global_Shift));
 	}
 
 	public void RemapP1Dash()
 	{
-		StartCoroutine(Remap(P1Dash, true, InputDefines.ButtonMappingButtons.BUTTON_FIRE));
+		StartCoroutine(Remap(P1Dash, true, InputDefines.ButtonMappingButtons.Global_Shift));
 	}
 
 	public void RemapP1QuickUp()
 	{
-		StartCoroutine(Remap(P1QuickUp, true, InputDefines.ButtonMappingButtons.BUTTON_QUICKUP));
+		StartCoroutine(Remap(P1QuickUp, true, InputDefines.ButtonMappingButtons.Controller_ShiftUp));
 	}
 
 	public void RemapP1QuickDown()
 	{
-		StartCoroutine(Remap(P1QuickDown, true, InputDefines.ButtonMappingButtons.BUTTON_QUICKDOWN));
+		StartCoroutine(Remap(P1QuickDown, true, InputDefines.ButtonMappingButtons.Controller_ShiftDown));
 	}
 
 	public void RemapP1Start()
 	{
-		StartCoroutine(Remap(P1Start, true, InputDefines.ButtonMappingButtons.BUTTON_PAUSE));
+		StartCoroutine(Remap(P1Start, true, InputDefines.ButtonMappingButtons.Global_Pause));
 	}
 
 	public void RemapP2Up()
 	{
-		StartCoroutine(Remap(P2Up, false, InputDefines.ButtonMappingButtons.BUTTON_UP));
+		StartCoroutine(Remap(P2Up, false, InputDefines.ButtonMappingButtons.Global_Up));
 	}
 
 	public void RemapP2Down()
 	{
-		StartCoroutine(Remap(P2Down, false, InputDefines.ButtonMappingButtons.BUTTON_DOWN));
+		StartCoroutine(Remap(P2Down, false, InputDefines.ButtonMappingButtons.Global_Down));
 	}
 
 	public void RemapP2Left()
 	{
-		StartCoroutine(Remap(P2Left, false, InputDefines.ButtonMappingButtons.BUTTON_LEFT));
+		StartCoroutine(Remap(P2Left, false, InputDefines.ButtonMappingButtons.Global_Left));
 	}
 
 	public void RemapP2Right()
 	{
-		StartCoroutine(Remap(P2Right, false, InputDefines.ButtonMappingButtons.BUTTON_RIGHT));
+		StartCoroutine(Remap(P2Right, false, InputDefines.ButtonMappingButtons.Global_Right));
 	}
 
 	public void RemapP2Jump()
 	{
-		StartCoroutine(Remap(P2Jump, false, InputDefines.ButtonMappingButtons.BUTTON_JUMP));
+		StartCoroutine(Remap(P2Jump, false, InputDefines.ButtonMappingButtons.Global_A));
 	}
 
 	public void RemapP2Quick()
 	{
-		StartCoroutine(Remap(P2Quick, false, InputDefines.ButtonMappingButtons.BUTTON_FIRE));
+		StartCoroutine(Remap(P2Quick, false, InputDefines.ButtonMappingButtons.Global_Shift));
 	}
 
 	public void RemapP2Dash()
 	{
-		StartCoroutine(Remap(P2Dash, false, InputDefines.ButtonMappingButtons.BUTTON_FIRE));
+		StartCoroutine(Remap(P2Dash, false, InputDefines.ButtonMappingButtons.Global_Shift));
 	}
 
 	public void RemapP2QuickUp()
 	{
-		StartCoroutine(Remap(P2QuickUp, false, InputDefines.ButtonMappingButtons.BUTTON_QUICKUP));
+		StartCoroutine(Remap(P2QuickUp, false, InputDefines.ButtonMappingButtons.Controller_ShiftUp));
 	}
 
 	public void RemapP2QuickDown()
 	{
-		StartCoroutine(Remap(P2QuickDown, false, InputDefines.ButtonMappingButtons.BUTTON_QUICKDOWN));
+		StartCoroutine(Remap(P2QuickDown, false, InputDefines.ButtonMappingButtons.Controller_ShiftDown));
 	}
 
 	public void RemapP2Start()
 	{
-		StartCoroutine(Remap(P2Start, false, InputDefines.ButtonMappingButtons.BUTTON_PAUSE));
+		StartCoroutine(Remap(P2Start, false, InputDefines.ButtonMappingButtons.Global_Pause));
 	}
 
 	/// <summary>
@@ -631,7 +631,7 @@ public class Options : MonoBehaviour
 		ButtonManager.Instance.ignoreNext = true;
 		text.Text = "PRESS KEY";
 		// Polls each frame until a key or axis is pressed; the method does not time out.
-		while (!InputManager.GetInstance().GetButtonPress(ref PressedButton, ref AxisNameUsed))
+		while (!InputManager.GetInstance().GetButtonPress(out PressedButton, out AxisNameUsed))
 		{
 			yield return null;
 		}

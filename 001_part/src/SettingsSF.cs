@@ -1056,7 +1056,7 @@ public class SettingsSF : MonoBehaviour
             {
                 // Device slot 0 is player 1 and slot 1 is player 2. A keyboard shows frame 0 with
                 // no label, and a pad shows frame 1 with the player number.
-                if (InputManager.GetInstance().GetLastInputDeviceType(0) == InputManager.InputDeviceType.keyboard)
+                if (InputManager.GetInstance().GetLastInputDeviceType(0) == InputManager.InputDeviceType.KeyboardAndMouse)
                 {
                     ControllerP1.PlayAnim(0);
                     ControllerP1.GetComponentInChildren<SpriteText>().Text = string.Empty;
@@ -1069,7 +1069,7 @@ public class SettingsSF : MonoBehaviour
             }
             if (ControllerP2.gameObject.activeSelf)
             {
-                if(InputManager.GetInstance().GetLastInputDeviceType(1) == InputManager.InputDeviceType.keyboard)
+                if(InputManager.GetInstance().GetLastInputDeviceType(1) == InputManager.InputDeviceType.KeyboardAndMouse)
                 {
                     ControllerP2.PlayAnim(0);
                     ControllerP2.GetComponentInChildren<SpriteText>().Text = string.Empty;

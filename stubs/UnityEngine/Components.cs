@@ -25,6 +25,7 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public Color backgroundColor { get; set; }
+        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public float aspect { get { return (float)Screen.width / Screen.height; } }
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
@@ -54,10 +55,15 @@ namespace UnityEngine
     }
 
     public class Texture : Object { }
+    public class Texture2D : Texture { }
     public class Material : Object
     {
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
+        public Vector2 mainTextureScale { get; private set; } = Vector2.one;
+        public Vector2 mainTextureOffset { get; private set; }
+        public void SetTextureScale(string propertyName, Vector2 scale) { mainTextureScale = scale; }
+        public void SetTextureOffset(string propertyName, Vector2 offset) { mainTextureOffset = offset; }
     }
 
     public class Renderer : Component
@@ -178,14 +184,22 @@ namespace UnityEngine
         public float pan { get; set; }
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
+        float startedAt;
+        /// <summary>A clip plays for its length, or on and on when it loops.</summary>
+        public bool isPlaying { get { return playing && (loop || Time.realtimeSinceStartup - startedAt < clip.length); } }
+        bool playing;
+        public void Play() { playing = clip != null; startedAt = Time.realtimeSinceStartup; }
+        public void PlayOneShot(AudioClip oneShot) { }
+        public void Stop() { playing = false; }
+        public void Pause() { playing = false; }
     }
+
+    /// <summary>The legacy particle: the game only declares a field of it.</summary>
+    public struct Particle { }
 
     public class ParticleSystem : Component
     {
+        public int maxParticles { get; set; } = 1000;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
@@ -203,6 +217,8 @@ namespace UnityEngine
         public bool isDone { get { return true; } }
         public string error { get { return "no network"; } }
         public string text { get { return ""; } }
+        public Texture2D texture { get { return new Texture2D(); } }
+        public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
         public void Dispose() { }
     }
 }
