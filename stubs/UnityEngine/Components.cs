@@ -70,7 +70,7 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isVisible { get; private set; }
-        public Material material { get; set; } = new Material();
+        public Material material { get; set; } = new Material { name = "Default" };
         /// <summary>Placeholder art is a unit quad scaled by the transform.</summary>
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 

@@ -70,7 +70,7 @@ namespace UnityEngine
                 IEnumerator top = c.stack.Peek();
                 bool moved;
                 try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); moved = false; c.stack.Clear(); }
+                catch (Exception e) { Debug.LogException(e); c.stack.Clear(); break; }
                 if (c.done) return;
                 if (!moved) { c.stack.Pop(); continue; }
                 object current = top.Current;

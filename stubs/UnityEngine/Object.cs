@@ -9,7 +9,7 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed, pendingDestroy;
-        string objectName;
+        string objectName = "";
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Does the Unity player's part: registers the scenes, loads Bar, runs frames and carries out the
+    /// typed commands (press, release, tap, click, wait, show, quit).
+    /// </summary>
+    public class Player
+    {
+        readonly TextWriter output;
+        readonly List<KeyCode> releaseNext = new List<KeyCode>();
+        public int WaitFrames { get; private set; }
+
+        public Player(TextWriter output)
+        {
+            this.output = output;
+            Engine.Reset();
+            Engine.RegisterScene("Bar", BarScene.Build);
+            Engine.RegisterScene("ResolutionLoad", BarScene.BuildResolutionLoad);
+            Application.LoadLevel("Bar");
+            Frame();
+        }
+
+        public bool Quit { get { return Engine.QuitRequested; } }
+
+        /// <summary>One frame; a tapped key comes up after it.</summary>
+        public void Frame()
+        {
+            Engine.Frame();
+            foreach (KeyCode key in releaseNext) Input.Release(key);
+            releaseNext.Clear();
+            if (WaitFrames > 0) WaitFrames--;
+        }
+
+        /// <summary>Carries out one command; false when it asks to quit.</summary>
+        public bool Execute(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return true;
+            string arg = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0].ToLowerInvariant())
+            {
+                case "press": Input.Press(Key(arg)); break;
+                case "release": Input.Release(Key(arg)); break;
+                case "tap": Input.Press(Key(arg)); releaseNext.Add(Key(arg)); break;
+                case "click": Click(arg); break;
+                case "wait": WaitFrames = arg == "" ? 1 : int.Parse(arg); break;
+                case "show": Show(); break;
+                case "quit": return false;
+                default: output.WriteLine("unknown command: " + words[0]); break;
+            }
+            return true;
+        }
+
+        static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+
+        /// <summary>Presses the active button of that name, as a mouse click does.</summary>
+        public void Click(string name)
+        {
+            AutoSpriteControlBase button = UnityEngine.Object.FindObjectsOfType<AutoSpriteControlBase>().FirstOrDefault(b => b.name == name);
+            if (button == null) { output.WriteLine("no active button " + name); return; }
+            POINTER_INFO ptr = new POINTER_INFO { type = POINTER_INFO.POINTER_TYPE.MOUSE, evt = POINTER_INFO.INPUT_EVENT.PRESS };
+            button.OnInput(ref ptr);
+        }
+
+        /// <summary>Each active top-level object's active texts.</summary>
+        public void Show()
+        {
+            foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+            {
+                string[] texts = root.GetComponentsInChildren<SpriteText>().Select(t => t.Text).Where(t => t != "").ToArray();
+                if (texts.Length > 0) output.WriteLine(root.name + ": " + string.Join(" | ", texts).Replace("\n", " / "));
+            }
+        }
+    }
+}
