@@ -1,0 +1,104 @@
+using Host;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The title screen's jobs, driven through the host's commands on the Bar scene it builds.</summary>
+public class TitleTests : IDisposable
+{
+    readonly StringWriter output = new StringWriter();
+    readonly TextWriter console = Console.Out;
+    readonly Player player;
+
+    public TitleTests()
+    {
+        Fresh.Start();
+        Console.SetOut(output);
+        player = new Player(output);
+    }
+
+    public void Dispose() { Console.SetOut(console); }
+
+    string Run(params string[] commands)
+    {
+        output.GetStringBuilder().Clear();
+        foreach (string command in commands)
+        {
+            Assert.True(player.Execute(command));
+            do player.Frame(); while (player.WaitFrames > 0);
+        }
+        return output.ToString();
+    }
+
+    static Title Title { get { return GameManager.Inst.title; } }
+
+    [Fact]
+    public void TitleScreenComesUpWithVersionAndMenuMusic()
+    {
+        string version = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", "version.txt")).Trim();
+        Assert.Contains("Title: ver " + version, Run("show"));
+        Assert.Equal("Menu", AudioManager.Instance.musicSource.clip.name);
+        Assert.True(AudioManager.Instance.musicSource.isPlaying);
+    }
+
+    [Fact]
+    public void EscapeAsksToQuitAndQuitEndsTheProgram()
+    {
+        Assert.Contains("quitPopup: CloseQuit | Quit", Run("tap Escape", "show"));
+        Run("click CloseQuit");
+        Assert.False(Title.quitPopup.activeSelf);
+        Run("tap Escape", "click Quit");
+        Assert.True(player.Quit);
+    }
+
+    [Fact]
+    public void RatingOpensTheStoreAndIsRememberedFeedbackOpensMail()
+    {
+        Assert.False(Title.maxRate.activeSelf);
+        Run("click Credits", "click TitleScreen");
+        Assert.True(Title.maxRate.activeSelf);
+
+        Assert.Contains("OpenURL http://play.google.com/store/apps/details?id=", Run("click RatePrompt", "click Rate"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Rated"));
+        string mail = Run("click RatePrompt", "click Feedback");
+        Assert.Contains("OpenURL mailto:feedback@studio.example?subject=Max%20Gentlemen%20Feedback&body=Dear%20Sir%20or%20Madam%2C%0A%0A", mail);
+
+        Engine.Reset();
+        new Player(output);
+        Run("click Credits", "click TitleScreen");
+        Assert.True(Title.maxNormal.activeSelf);
+        Assert.False(Title.maxRate.activeSelf);
+    }
+
+    [Theory]
+    [InlineData("Settings", "settings", "TitleScreen", "settings: ModeChallenge | ModeVersus | ModeScore")]
+    [InlineData("Options", "options", "Done", "options: MoveDrag")]
+    [InlineData("Credits", "credits", "TitleScreen", "The Men Who Wear Many Hats")]
+    [InlineData("MoreGames", "moreGames", "TitleScreen", "moreGames: BringUpOrganTrail")]
+    [InlineData("Buy", "storeMobile", "BackFromStore", "storeMobile: ")]
+    public void TitleButtonShowsItsScreenAndComesBack(string button, string screen, string back, string shown)
+    {
+        string text = Run("click " + button, "show");
+        Assert.Equal(screen, Title.currentScreen.name);
+        Assert.Contains(shown, text);
+        Assert.DoesNotContain("Title: ", text);
+
+        Assert.Matches("Title: .*ver ", Run("click " + back, "show"));
+        Assert.Same(Title.gameObject, Title.currentScreen);
+    }
+
+    [Fact]
+    public void ArcadeKeyTogglesSettingsAndSlashReloadsBar()
+    {
+        Run("tap M");
+        Assert.True(GameManager.bArcade);
+        Assert.Equal("settings", Title.currentScreen.name);
+        Run("tap M");
+        Assert.False(GameManager.bArcade);
+        Assert.Same(Title.gameObject, Title.currentScreen);
+
+        GameManager before = GameManager.Inst;
+        Run("tap Slash", "wait 2");
+        Assert.NotSame(before, GameManager.Inst);
+        Assert.Matches("Title: .*ver ", Run("show"));
+    }
+}
