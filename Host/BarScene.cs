@@ -11,7 +11,8 @@ namespace Host
     /// Builds the Bar scene in code, as its scene file would have loaded it: the managers, cameras,
     /// players, the title and each screen it switches to, and every object and prefab that their
     /// fields name (created by Wire), with blank placeholder art. Screens that start hidden start
-    /// inactive. Each method that only an EZ GUI button invokes gets a button named after it.
+    /// inactive. Each method that only an EZ GUI button invokes gets a button named after it, which
+    /// the ButtonManager navigates.
     /// </summary>
     public static class BarScene
     {
@@ -93,7 +94,7 @@ namespace Host
         /// <summary>What a game object named by such a field holds, as its code reads it: its own components, its child's.</summary>
         static readonly Dictionary<string, (Type[] own, Type[] child)> Holds = new Dictionary<string, (Type[], Type[])>
         {
-            { "newArrow", (new[] { typeof(TweenPoint) }, null) }, { "readyAI", (new[] { typeof(PackedSprite) }, null) },
+            { "newArrow", (new[] { typeof(TweenPoint) }, null) }, { "hatSelector", (new[] { typeof(HatSelector) }, null) }, { "readyAI", (new[] { typeof(PackedSprite) }, null) },
             { "readyButton3", (new[] { typeof(UIButton) }, null) }, { "bronzeButton", (new[] { typeof(UIButton) }, null) },
             { "silverButton", (new[] { typeof(UIButton) }, null) }, { "goldButton", (new[] { typeof(UIButton) }, null) },
             { "ultraButton", (new[] { typeof(UIButton) }, null) }, { "hatShelves", (new[] { typeof(HatShelves) }, null) },
@@ -238,8 +239,10 @@ namespace Host
             GameObject go = new GameObject(method);
             FieldInfo place = ButtonPlaces.TryGetValue(method, out string part) ? parent.GetComponent<MonoBehaviour>()?.GetType().GetField(part) : null;
             if (place != null && place.GetValue(parent.GetComponent<MonoBehaviour>()) is GameObject holder) parent = holder.transform;
+            bool first = parent.GetComponentsInChildren<ControllerButtons>(true).Length == 0;
             go.transform.parent = parent;
             UIButton button = go.AddComponent<UIButton>();
+            go.AddComponent<ControllerButtons>().bFirstButton = first;
             button.scriptWithMethodToInvoke = target;
             button.methodToInvoke = method;
             go.AddComponent<BoxCollider>();
