@@ -30,8 +30,8 @@ namespace Host
             {
                 if (player.WaitFrames == 0)
                 {
-                    if (lines.TryTake(out string line) && !player.Execute(line)) break;
-                    if (lines.IsCompleted) break;
+                    if (lines.TryTake(out string line)) { if (!player.Execute(line)) break; }
+                    else if (lines.IsCompleted) break;
                 }
                 player.Frame();
                 frames++;
