@@ -107,8 +107,10 @@ namespace UnityEngine
             return transform.Walk().Where(t => includeInactive || t.gameObject.activeInHierarchy)
                 .SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
         }
+        /// <summary>Inactive objects get no messages.</summary>
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
+            if (!activeInHierarchy) return;
             bool received = false;
             foreach (Component c in components.ToList())
                 if (c is MonoBehaviour && !c.destroyed) received |= Messages.Call(c, methodName, value);

@@ -73,4 +73,20 @@ public class InputTests
         reset.Initialize();
         Assert.Equal("W", reset.GetCurrentBinding(true, Button.Global_Up));
     }
+
+    [Fact]
+    public void ControllerTriggerScrollsDownOnItsNegativeSide()
+    {
+        Fresh.Start();
+        var input = new InputManager();
+        input.Initialize();
+        InputManager.GetInstance().P1LastVerticalScroll = 0f;
+
+        Input.SetAxis("Joy1 Axis 3", -1f);
+        Fresh.Frames(input, 30);
+
+        Assert.False(input.P1Up());
+        Assert.True(input.P1Down());
+        Assert.Equal(InputManager.InputDeviceType.XBoxController, input.GetLastInputDeviceType(0));
+    }
 }
