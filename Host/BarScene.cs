@@ -47,7 +47,7 @@ namespace Host
             { "Title.settings", typeof(SettingsSF) }, { "Title.options", typeof(Options) }, { "Title.multiplayerLobby", typeof(MultiplayerSelect) },
             { "Title.endScore", typeof(EndScore) }, { "Title.tutorial", typeof(Tutorial) }, { "Title.gameOver", typeof(GameOver) },
             { "Title.store", typeof(Store) }, { "Title.storeMobile", typeof(StoreMobile) }, { "Title.credits", typeof(Credits) },
-            { "Title.moreGames", typeof(MoreGames) }, { "Title.leaderboardScreen", typeof(Leaderboards) },
+            { "Title.moreGames", typeof(MoreGames) },
         };
 
         /// <summary>Buttons whose method lives on another screen's component: screen field, target type, method.</summary>
@@ -177,8 +177,12 @@ namespace Host
                 string field = part.Key.Split('.')[1];
                 typeof(Title).GetField(field).SetValue(title, Single(part.Value, field, false).gameObject);
             }
-            foreach (string popup in new[] { "quitPopup", "ratePopup", "attract" })
+            foreach (string popup in new[] { "quitPopup", "ratePopup", "attract", "leaderboardScreen" })
                 typeof(Title).GetField(popup).SetValue(title, Hidden(popup));
+            // The tables live on an object that is always there; their texts are on the leaderboard screen.
+            Leaderboards boards = Single<Leaderboards>("Leaderboards");
+            boards.names = Texts(title.leaderboardScreen, "name", Leaderboards.TableSize);
+            boards.scores = Texts(title.leaderboardScreen, "score", Leaderboards.TableSize);
             for (int i = 0; i < toWire.Count; i++) Wire(toWire[i], toWire[i].gameObject, 0);
             Buttons(title);
             Shelves((SettingsSF)singles[typeof(SettingsSF)]);
@@ -211,6 +215,16 @@ namespace Host
                     menuHat.hat = hat;
                     menuHat.progressPrefab = progressPrefab;
                 }
+        }
+
+        static SpriteText[] Texts(GameObject parent, string name, int count)
+        {
+            return Enumerable.Range(0, count).Select(i =>
+            {
+                GameObject go = new GameObject(name + i, typeof(MeshRenderer), typeof(SpriteText));
+                go.transform.parent = parent.transform;
+                return go.GetComponent<SpriteText>();
+            }).ToArray();
         }
 
         static GameObject Hidden(string name)

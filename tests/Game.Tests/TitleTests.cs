@@ -102,3 +102,36 @@ public class TitleTests : IDisposable
         Assert.Matches("Title: .*ver ", Run("show"));
     }
 }
+
+public class LeaderboardTests
+{
+    [Fact]
+    public void ScoresAreKeptBestFirstPerLevelKindAndShownOnTheLeaderboard()
+    {
+        Fresh.Start();
+        var shown = new StringWriter();
+        var player = new Player(shown);
+        GameManager.Inst.bFancyLevel = true;
+        GameManager.Inst.P1Score = 10;
+        Leaderboards.Inst.SubmitScore("Fancy");
+        GameManager.Inst.bFancyLevel = false;
+        foreach (int score in new[] { 30, 80, 50 })
+        {
+            GameManager.Inst.P1Score = score;
+            Leaderboards.Inst.SubmitScore("P" + score);
+        }
+
+        Assert.Equal(80f, GameManager.Inst.GetHighScore());
+        GameManager.Inst.bFancyLevel = true;
+        Assert.Equal(10f, GameManager.Inst.GetHighScore());
+
+        GameManager.Inst.bFancyLevel = false;
+        GameManager.Inst.title.LeaderboardScreen();
+        player.Frame();
+        player.Show();
+        Assert.Contains("leaderboardScreen: P80 | P50 | P30 | 80 | 50 | 30 | TitleScreen", shown.ToString());
+
+        Leaderboards.ClearHighScores();
+        Assert.False(PlayerPrefs.HasKey("HighScoresSimple0"));
+    }
+}
