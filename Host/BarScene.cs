@@ -154,7 +154,7 @@ namespace Host
 
         public void Bar()
         {
-            Single<GameManager>("GameManager", true, typeof(GrayscaleEffect), typeof(AudioSource));
+            Single<GameManager>("GameManager", true, typeof(GrayscaleEffect));
             mainCamera = new GameObject("Main Camera", typeof(Camera)).GetComponent<Camera>();
             mainCamera.tag = "MainCamera";
             mainCamera.orthographicSize = 384f;
