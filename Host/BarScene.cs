@@ -112,6 +112,24 @@ namespace Host
             { "opponentChoice3", (new[] { typeof(SpriteText) }, null) }, { "progress", (new[] { typeof(MyProgressBar) }, null) },
         };
 
+        /// <summary>Objects that the code shows when their time comes: they start hidden.</summary>
+        static readonly HashSet<string> StartHidden = new HashSet<string>
+        {
+            "FirstTime", "Logo", "ScreenCharacter", "ScreenHat", "ScreenLevel", "arcadeModeButtons", "backButton", "beer", "blockButtonSize",
+            "blockMove", "blockSelect", "blockSensitivity", "bundleGroup", "connectionLostPopup", "controlsPopup", "currentStar", "currentUnlock",
+            "earningMessage", "fancyEnv", "hat", "hatsGroup", "highScore", "levelGroup", "logo", "moreHatsButton", "nameEntry", "newArrow",
+            "opponentChoice2", "opponentChoice3", "p2Join", "p2JoinController", "p2JoinWifi", "pauseScreen", "pointer", "prevHatsButton",
+            "prompt", "readyAI", "readyButton1", "readyButton3", "readyScreenButton", "rematchButton", "resPopup", "restoreButton",
+            "selectedSign", "selectedStar", "storeButton", "storeButton1", "storeButton2", "storeButton3", "textWaiting", "ultraButton",
+            "unlocked", "youStacked", "yourScore",
+        };
+
+        /// <summary>Parts that sit inside another part of their screen, by the field that names it.</summary>
+        static readonly Dictionary<string, string> Inside = new Dictionary<string, string>
+        {
+            { "SettingsSF.challengeButtons", "ScreenCharacter" }, { "SettingsSF.arcadeModeButtons", "ScreenCharacter" },
+        };
+
         /// <summary>Where a method's button sits inside its screen, by the field that names the part.</summary>
         static readonly Dictionary<string, string> ButtonPlaces = new Dictionary<string, string>
         {
@@ -331,7 +349,10 @@ namespace Host
             if (type == typeof(GameObject) && Parts.ContainsKey(key)) return singles[Parts[key]].gameObject;
             GameObject go = new GameObject(name);
             if (name.Contains("Prefab") || name.Contains("prefab") || PrefabNames.Contains(name)) Prefab(go, name);
+            else if (Inside.TryGetValue(key, out string part) && owner.GetComponent(key.Split('.')[0]) is Component screen
+                && screen.GetType().GetField(part).GetValue(screen) is GameObject holder) go.transform.parent = holder.transform;
             else go.transform.parent = owner.transform;
+            if (StartHidden.Contains(name)) go.SetActive(false);
             if (name.Contains("Button") || name.Contains("button"))
             {
                 go.AddComponent<BoxCollider>();
