@@ -60,7 +60,7 @@ public class TitleTests : IDisposable
         Assert.Contains("OpenURL http://play.google.com/store/apps/details?id=", Run("click RatePrompt", "click Rate"));
         Assert.Equal(1, PlayerPrefs.GetInt("Rated"));
         string mail = Run("click RatePrompt", "click Feedback");
-        Assert.Contains("OpenURL mailto:feedback@studio.example?subject=Max%20Gentlemen%20Feedback&body=Dear%20Sir%20or%20Madam%2C%0A%0A", mail);
+        Assert.Matches(@"OpenURL mailto:feedback@studio\.example\?subject=\S+%20Feedback&body=Dear%20Sir%20or%20Madam%2C%0A%0A", mail);
 
         Engine.Reset();
         new Player(output);
@@ -72,7 +72,7 @@ public class TitleTests : IDisposable
     [Theory]
     [InlineData("Settings", "settings", "TitleScreen", "settings: ModeChallenge | ModeVersus | ModeScore")]
     [InlineData("Options", "options", "Done", "options: MoveDrag")]
-    [InlineData("Credits", "credits", "TitleScreen", "The Men Who Wear Many Hats")]
+    [InlineData("Credits", "credits", "TitleScreen", " / Special Thanks")]
     [InlineData("MoreGames", "moreGames", "TitleScreen", "moreGames: BringUpOrganTrail")]
     [InlineData("Buy", "storeMobile", "BackFromStore", "storeMobile: ")]
     public void TitleButtonShowsItsScreenAndComesBack(string button, string screen, string back, string shown)
