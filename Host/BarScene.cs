@@ -269,8 +269,9 @@ namespace Host
         static UIButton Button(Transform parent, MonoBehaviour target, string method)
         {
             GameObject go = new GameObject(method);
-            FieldInfo place = ButtonPlaces.TryGetValue(method, out string part) ? parent.GetComponent<MonoBehaviour>()?.GetType().GetField(part) : null;
-            if (place != null && place.GetValue(parent.GetComponent<MonoBehaviour>()) is GameObject holder) parent = holder.transform;
+            MonoBehaviour screen = parent.GetComponent<MonoBehaviour>();
+            FieldInfo place = ButtonPlaces.TryGetValue(method, out string part) ? screen?.GetType().GetField(part) : null;
+            if (place != null && place.GetValue(screen) is GameObject holder) parent = holder.transform;
             bool first = parent.GetComponentsInChildren<ControllerButtons>(true).Length == 0;
             go.transform.parent = parent;
             UIButton button = go.AddComponent<UIButton>();

@@ -50,7 +50,7 @@ namespace UnityEngine
         }
         internal Bounds View
         {
-            get { return new Bounds(transform.position, new Vector3(4f * orthographicSize * aspect / 2f, 2f * orthographicSize, float.MaxValue)); }
+            get { return new Bounds(transform.position, new Vector3(2f * orthographicSize * aspect, 2f * orthographicSize, float.MaxValue)); }
         }
     }
 
@@ -74,10 +74,10 @@ namespace UnityEngine
         /// <summary>Placeholder art is a unit quad scaled by the transform.</summary>
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
-        internal static void UpdateVisibility(List<GameObject> scene)
+        internal static void UpdateVisibility()
         {
             Camera cam = Camera.main;
-            foreach (GameObject go in scene)
+            foreach (GameObject go in Engine.SceneObjects())
                 foreach (Renderer r in go.components.OfType<Renderer>().ToList())
                 {
                     bool visible = cam != null && go.activeInHierarchy && r.enabled && cam.View.Intersects(r.bounds);
@@ -148,7 +148,7 @@ namespace UnityEngine
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         /// <summary>One fixed step: bodies move, then overlapping box colliders with a trigger among them get the trigger messages.</summary>
-        internal static void Step(List<MonoBehaviour> running, float dt)
+        internal static void Step(float dt)
         {
             var scene = Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList();
             foreach (Rigidbody rb in scene.SelectMany(g => g.components.OfType<Rigidbody>()).ToList()) if (rb) rb.Integrate(dt);

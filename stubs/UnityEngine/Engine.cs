@@ -200,7 +200,7 @@ namespace UnityEngine
                 {
                     fixedAccumulator -= Time.fixedDeltaTime;
                     Broadcast("FixedUpdate");
-                    Physics.Step(Running(), Time.fixedDeltaTime);
+                    Physics.Step(Time.fixedDeltaTime);
                 }
             }
             StartPending();
@@ -212,7 +212,7 @@ namespace UnityEngine
                 if (inv.target) Messages.Call(inv.target, inv.method);
             }
             Broadcast("LateUpdate");
-            Renderer.UpdateVisibility(objects.Where(o => !o.destroyed && !o.isAsset).ToList());
+            Renderer.UpdateVisibility();
             foreach (var td in timedDestroys.Where(d => d.due <= Time.time).ToList())
             {
                 timedDestroys.Remove(td);

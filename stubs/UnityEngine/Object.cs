@@ -36,8 +36,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Engine.Clone(original); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object clone = Engine.Clone(original, t => { t.position = position; t.rotation = rotation; });
-            return clone;
+            return Engine.Clone(original, t => { t.position = position; t.rotation = rotation; });
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
         public static Object[] FindObjectsOfType(Type type)
