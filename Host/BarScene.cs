@@ -27,7 +27,15 @@ namespace Host
         static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>
         {
             { "GameManager.P1Life", 10 }, { "GameManager.P2Life", 10 }, { "SettingsSF.hatShelves", 3 },
-            { "HatCollection.hatInfo", Enum.GetValues(typeof(eHat)).Length },
+            { "HatCollection.hatInfo", Enum.GetValues(typeof(eHat)).Length }, { "SettingsSF.multiDisableButtons", 6 },
+            { "SettingsSF.multiObjects", 6 }, { "SettingsSF.levelStoreText", 6 }, { "CharacterSelectSF.Characters", 14 },
+            { "CharacterSelectSF.Names", 14 }, { "CharacterSelectSF.storeText", 5 }, { "StoreMobile.gentsBuyButtons", 11 },
+            { "StoreMobile.gentsOwnedBanners", 11 }, { "StoreMobile.gentsPriceLabels", 11 }, { "StoreMobile.hatsBuyButtons", 3 },
+            { "StoreMobile.hatsOwnedBanners", 3 }, { "StoreMobile.hatsPriceLabels", 3 }, { "StoreMobile.levelsBuyButtons", 2 },
+            { "StoreMobile.levelsOwnedBanners", 2 }, { "StoreMobile.levelsPriceLabels", 2 }, { "StoreMobile.packBuyButtons", 6 },
+            { "StoreMobile.packsPriceLabels", 3 }, { "StoreMobile.packPage", 3 }, { "StoreMobile.packOwnedBanners", 3 },
+            { "StoreMobile.ownedBanners", 3 }, { "StoreMobile.packs", 3 }, { "Store.packBuyButtons", 6 }, { "Store.packPage", 3 },
+            { "Store.packOwnedBanners", 3 }, { "Store.ownedBanners", 3 }, { "Store.packs", 3 },
         };
         const int DefaultSize = 12;
 
@@ -39,7 +47,74 @@ namespace Host
             "ButtonManager.currentButton", "ButtonManager.currentButton2", "GameManager.LastBubble", "Gentlemen.lastHatJumped",
             "HatSelector.lastHat", "Title.currentScreen", "Title.previousScreen",
             "UIButton.scriptWithMethodToInvoke", "ControllerButtons.Left", "ControllerButtons.Right", "ControllerButtons.Up", "ControllerButtons.Down",
+            "CharacterSelectSF.CharacterIcons", "CharacterIcons.parentObject", "CharacterIcons.gunn", "CharacterIcons.clements", "CharacterIcons.penny",
+            "CharacterIcons.watson", "CharacterIcons.octodad", "CharacterIcons.rami", "CharacterIcons.king1", "CharacterIcons.king2",
+            "CharacterIcons.king3", "CharacterIcons.king4", "CharacterIcons.king5", "SettingsSF.localVersusButton",
         };
+
+        /// <summary>Fields (or array elements, field[i]) that are a method's button: the component that has it, the method.</summary>
+        static readonly Dictionary<string, (Type target, string method)> FieldButtons = new Dictionary<string, (Type, string)>
+        {
+            { "Signs.quitButton", (typeof(Title), "QuitPrompt") }, { "Signs.moreGames", (typeof(Title), "MoreGames") },
+            { "SettingsSF.challengeModeButton", (typeof(SettingsSF), "ModeChallenge") }, { "SettingsSF.versusModeButton", (typeof(SettingsSF), "ModeVersus") },
+            { "SettingsSF.scoreModeButton", (typeof(SettingsSF), "ModeScore") }, { "SettingsSF.backButton1", (typeof(SettingsSF), "BackFromScreenCharacter") },
+            { "SettingsSF.readyButton1", (typeof(SettingsSF), "Ready1") }, { "SettingsSF.readyButton3", (typeof(SettingsSF), "Ready3") },
+            { "SettingsSF.bronzeButton", (typeof(SettingsSF), "DifficultyBronze") }, { "SettingsSF.silverButton", (typeof(SettingsSF), "DifficultySilver") },
+            { "SettingsSF.goldButton", (typeof(SettingsSF), "DifficultyGold") }, { "SettingsSF.ultraButton", (typeof(SettingsSF), "DifficultyUltra") },
+            { "SettingsSF.moreHatsButton", (typeof(SettingsSF), "NextHats") }, { "SettingsSF.prevHatsButton", (typeof(SettingsSF), "PreviousHats") },
+            { "SettingsSF.storeButton1", (typeof(Title), "Buy") }, { "SettingsSF.storeButton2", (typeof(Title), "Buy") },
+            { "SettingsSF.storeButton3", (typeof(Title), "Buy") }, { "SettingsSF.multiDisableButtons[0]", (typeof(SettingsSF), "Level1") },
+            { "SettingsSF.multiDisableButtons[1]", (typeof(SettingsSF), "Level2") }, { "SettingsSF.multiDisableButtons[3]", (typeof(SettingsSF), "Level4") },
+            { "SettingsSF.multiDisableButtons[4]", (typeof(SettingsSF), "Level5") },
+            { "Options.moveDrag", (typeof(Options), "MoveDrag") }, { "Options.moveButtons", (typeof(Options), "MoveButtons") },
+            { "Options.moveCorners", (typeof(Options), "MoveCorners") }, { "Options.selectButton", (typeof(Options), "SelectDrag") },
+            { "Options.selectDrag", (typeof(Options), "SelectPrecise") }, { "Options.iCade", (typeof(Options), "SetICade") },
+            { "Options.applyButton", (typeof(Options), "ApplyRes") }, { "Options.music", (typeof(Options), "") }, { "Options.SFX", (typeof(Options), "") },
+            { "Options.sensitivity", (typeof(Options), "") }, { "Options.buttonSize", (typeof(Options), "") },
+            { "StoreMobile.gentsBtn", (typeof(StoreMobile), "Gents") }, { "StoreMobile.hatsBtn", (typeof(StoreMobile), "Hats") },
+            { "StoreMobile.levelsBtn", (typeof(StoreMobile), "Levels") }, { "StoreMobile.bundlesBtn", (typeof(StoreMobile), "Bundles") },
+            { "StoreMobile.restoreButton", (typeof(StoreMobile), "Restore") }, { "Store.restoreButton", (typeof(Store), "Restore") },
+        };
+
+        /// <summary>Fields that name the same object as another component's field.</summary>
+        static readonly Dictionary<string, (Type owner, string field)> SameAs = new Dictionary<string, (Type, string)>
+        {
+            { "Options.musicSource", (typeof(AudioManager), "musicSource") }, { "Options.sfxSource", (typeof(GameManager), "sfxSource") },
+        };
+
+        /// <summary>Array fields whose elements are buttons of these methods, in order.</summary>
+        static readonly Dictionary<string, string[]> ElementButtons = new Dictionary<string, string[]>
+        {
+            { "StoreMobile.gentsBuyButtons", new[] { "BuyGunn", "BuyPenny", "BuyClements", "BuyOctodad", "BuyRami", "BuyWatson", "BuyDave", "BuyAlex", "BuyBen", "BuyJason", "BuyRon" } },
+            { "StoreMobile.hatsBuyButtons", new[] { "BuyGentsHats", "BuyAnimalHats", "BuyKingHats" } },
+            { "StoreMobile.levelsBuyButtons", new[] { "BuyCannonLevel", "BuyPicnicLevel" } },
+            { "StoreMobile.packBuyButtons", new[] { "BuyPack1", "BuyPack1", "BuyPack2", "BuyPack2", "BuyPack3", "BuyPack3" } },
+            { "Store.packBuyButtons", new[] { "BuyPack1", "BuyPack1", "BuyPack2", "BuyPack2", "BuyPack3", "BuyPack3" } },
+        };
+
+        /// <summary>Texts that the scene gives a field's object, where the code does not write them.</summary>
+        static readonly Dictionary<string, string> SceneTexts = new Dictionary<string, string>
+        {
+            { "SettingsSF.levelStoreText", "Available from the store" }, { "SettingsSF.earningMessage", "Stack hats in your games to earn the starred hat." },
+            { "SettingsSF.p2JoinController", "Player 2: press a key to join" }, { "SettingsSF.opponentChoice2", "Opponent's Choice..." },
+            { "SettingsSF.aiText", "Choose your opponent" }, { "Store.instructionsText", "Tap a pack to see what it holds." },
+            { "StoreMobile.gentsOwnedBanners", "" }, { "StoreMobile.hatsOwnedBanners", "" }, { "StoreMobile.levelsOwnedBanners", "" },
+        };
+
+        /// <summary>The button that takes the focus when its screen part opens, by method.</summary>
+        static readonly HashSet<string> FirstButtons = new HashSet<string>
+        {
+            "Settings", "ModeScore", "DifficultyBronze", "ArcadeModeScore", "Level1", "Level4", "Ready3", "MoveDrag", "ControlsDone", "Keep", "CloseQuit",
+            "Rate", "CloseHatEarningMessage", "TitleScreen", "Gents", "Pack1", "Retry",
+        };
+        /// <summary>Buttons that Start (Return) and Shift (LeftShift) press, by method.</summary>
+        static readonly HashSet<string> StartButtons = new HashSet<string> { "Ready1", "Ready3", "Keep", "ControlsDone", "Retry" };
+        static readonly HashSet<string> BackButtons = new HashSet<string>
+        {
+            "BackFromScreenCharacter", "BackFromScreenLevel", "BackFromScreenHat", "TitleScreen", "BackFromStore", "Done", "CloseQuit", "CloseRate", "Revert",
+        };
+        /// <summary>Parts whose buttons are popup buttons, which the ButtonManager alone navigates while they show.</summary>
+        static readonly HashSet<string> Popups = new HashSet<string> { "quitPopup", "ratePopup", "controlsPopup", "resPopup", "earningMessage" };
 
         /// <summary>Game objects named by a field that carry a component of the game.</summary>
         static readonly Dictionary<string, Type> Parts = new Dictionary<string, Type>
@@ -63,22 +138,18 @@ namespace Host
         /// <summary>Methods that only a button invokes, by the component that has them.</summary>
         static readonly Dictionary<Type, string[]> ButtonMethods = new Dictionary<Type, string[]>
         {
-            { typeof(Title), new[] { "Settings", "SettingsLevel", "SettingsHat", "Multi", "Options", "Buy", "Credits", "MoreGames" } },
-            { typeof(Options), new[] { "MoveDrag", "MoveButtons", "MoveCorners", "SelectDrag", "SelectPrecise", "Done", "NextRes", "PrevRes", "ApplyRes", "Keep",
+            { typeof(Title), new[] { "Settings", "SettingsLevel", "SettingsHat", "Multi", "Options", "Buy", "Credits" } },
+            { typeof(Options), new[] { "Done", "NextRes", "PrevRes", "Keep", "Revert", "OpenControls",
                 "RemapP1Up", "RemapP1Down", "RemapP1Left", "RemapP1Right", "RemapP1Jump", "RemapP1Quick", "RemapP1Dash", "RemapP1QuickUp", "RemapP1QuickDown", "RemapP1Start",
                 "RemapP2Up", "RemapP2Down", "RemapP2Left", "RemapP2Right", "RemapP2Jump", "RemapP2Quick", "RemapP2Dash", "RemapP2QuickUp", "RemapP2QuickDown", "RemapP2Start",
                 "ControlsDone", "Default" } },
-            { typeof(SettingsSF), new[] { "ModeChallenge", "ModeVersus", "ModeScore", "ArcadeModeScore", "ArcadeModeChallenge", "Level1", "Level2", "Level3", "Level4",
-                "Level5", "Level6", "DifficultyBronze", "DifficultySilver", "DifficultyGold", "DifficultyUltra", "BackFromScreenCharacter", "BackFromScreenHat",
-                "NextHats", "PreviousHats", "CloseHatEarningMessage" } },
-            { typeof(EndScore), new[] { "Retry", "MainMenu", "Tweet", "Facebook" } },
+            { typeof(SettingsSF), new[] { "ArcadeModeScore", "ArcadeModeChallenge", "BackFromScreenLevel", "BackFromScreenHat", "CloseHatEarningMessage" } },
+            { typeof(EndScore), new[] { "Retry", "MainMenu", "LeaderboardScreen", "Tweet", "Facebook" } },
             { typeof(GameOver), new[] { "ConnectionDroppedOkay" } },
             { typeof(MoreGames), new[] { "BringUpOrganTrail" } },
             { typeof(MultiplayerSelect), new[] { "ConnectionAttemptRejected", "Reject", "Accept", "ClosePrompt", "Join1", "Join2", "Join3", "Join4", "Join5", "Offline" } },
-            { typeof(Store), new[] { "Pack1", "Pack2", "Pack3", "BuyPack1", "BuyPack2", "BuyPack3", "Back", "Restore" } },
-            { typeof(StoreMobile), new[] { "Pack1", "Pack2", "Pack3", "BuyGunn", "BuyPenny", "BuyClements", "BuyOctodad", "BuyRami", "BuyWatson", "BuyDave", "BuyAlex",
-                "BuyBen", "BuyJason", "BuyRon", "BuyGentsHats", "BuyAnimalHats", "BuyKingHats", "BuyCannonLevel", "BuyPicnicLevel", "BuyPack1", "BuyPack2", "BuyPack3",
-                "Back", "Restore", "Gents", "Hats", "Levels", "Bundles" } },
+            { typeof(Store), new[] { "Pack1", "Pack2", "Pack3", "Back" } },
+            { typeof(StoreMobile), new[] { "Pack1", "Pack2", "Pack3", "Back" } },
         };
 
         /// <summary>Prefabs that no name ending in Prefab marks.</summary>
@@ -112,7 +183,7 @@ namespace Host
             { "opponentChoice3", (new[] { typeof(SpriteText) }, null) }, { "progress", (new[] { typeof(MyProgressBar) }, null) },
         };
 
-        /// <summary>Objects that the code shows when their time comes: they start hidden.</summary>
+        /// <summary>Objects (or array fields) that the code shows when their time comes: they start hidden.</summary>
         static readonly HashSet<string> StartHidden = new HashSet<string>
         {
             "FirstTime", "Logo", "ScreenCharacter", "ScreenHat", "ScreenLevel", "arcadeModeButtons", "backButton", "beer", "blockButtonSize",
@@ -121,25 +192,59 @@ namespace Host
             "opponentChoice2", "opponentChoice3", "p2Join", "p2JoinController", "p2JoinWifi", "pauseScreen", "pointer", "prevHatsButton",
             "prompt", "readyAI", "readyButton1", "readyButton3", "readyScreenButton", "rematchButton", "resPopup", "restoreButton",
             "selectedSign", "selectedStar", "storeButton", "storeButton1", "storeButton2", "storeButton3", "textWaiting", "ultraButton",
-            "unlocked", "youStacked", "yourScore",
+            "unlocked", "youStacked", "yourScore", "gentsOwnedBanners", "hatsOwnedBanners", "levelsOwnedBanners", "packOwnedBanners",
+            "ownedBanners", "packPage", "levelStoreText",
         };
 
-        /// <summary>Parts that sit inside another part of their screen, by the field that names it.</summary>
+        /// <summary>Parts that sit inside another part of their screen: field (or field[i]) → the field that holds it (an array holds element by element).</summary>
         static readonly Dictionary<string, string> Inside = new Dictionary<string, string>
         {
-            { "SettingsSF.challengeButtons", "ScreenCharacter" }, { "SettingsSF.arcadeModeButtons", "ScreenCharacter" },
+            { "SettingsSF.challengeModeButton", "ScreenMode" }, { "SettingsSF.versusModeButton", "ScreenMode" }, { "SettingsSF.scoreModeButton", "ScreenMode" },
+            { "SettingsSF.backButton1", "ScreenCharacter" }, { "SettingsSF.storeButton1", "ScreenCharacter" }, { "SettingsSF.readyButton1", "ScreenCharacter" },
+            { "SettingsSF.readyAI", "ScreenCharacter" }, { "SettingsSF.arcadeModeButtons", "ScreenCharacter" }, { "SettingsSF.characterSelect1", "ScreenCharacter" },
+            { "SettingsSF.characterSelect2", "ScreenCharacter" }, { "SettingsSF.p1SelectSprite", "ScreenCharacter" }, { "SettingsSF.p2SelectSprite", "ScreenCharacter" },
+            { "SettingsSF.p2Join", "ScreenCharacter" }, { "SettingsSF.p2JoinWifi", "ScreenCharacter" }, { "SettingsSF.p2JoinController", "ScreenCharacter" },
+            { "SettingsSF.p2JoinBoth", "ScreenCharacter" }, { "SettingsSF.ControllerP1", "ScreenCharacter" }, { "SettingsSF.ControllerP2", "ScreenCharacter" },
+            { "SettingsSF.challengeButtons", "readyAI" }, { "SettingsSF.aiText", "readyAI" }, { "SettingsSF.bronzeButton", "challengeButtons" },
+            { "SettingsSF.silverButton", "challengeButtons" }, { "SettingsSF.goldButton", "challengeButtons" }, { "SettingsSF.ultraButton", "challengeButtons" },
+            { "SettingsSF.fancyLevelsObj", "ScreenLevel" }, { "SettingsSF.simpleLevelsObj", "ScreenLevel" }, { "SettingsSF.storeButton2", "ScreenLevel" },
+            { "SettingsSF.opponentChoice2", "ScreenLevel" }, { "SettingsSF.multiLevelText", "ScreenLevel" },
+            { "SettingsSF.multiDisableButtons[0]", "simpleLevelsObj" }, { "SettingsSF.multiDisableButtons[1]", "simpleLevelsObj" },
+            { "SettingsSF.multiDisableButtons[2]", "simpleLevelsObj" }, { "SettingsSF.multiDisableButtons[3]", "fancyLevelsObj" },
+            { "SettingsSF.multiDisableButtons[4]", "fancyLevelsObj" }, { "SettingsSF.multiDisableButtons[5]", "fancyLevelsObj" },
+            { "SettingsSF.multiObjects", "multiDisableButtons" }, { "SettingsSF.levelStoreText", "multiDisableButtons" },
+            { "SettingsSF.storeButton3", "ScreenHat" }, { "SettingsSF.readyButton3", "ScreenHat" }, { "SettingsSF.currentStar", "ScreenHat" },
+            { "SettingsSF.selectedProgressBar", "ScreenHat" }, { "SettingsSF.selectedStar", "ScreenHat" }, { "SettingsSF.selectedSign", "ScreenHat" },
+            { "SettingsSF.manniquin", "ScreenHat" }, { "SettingsSF.moreHatsButton", "ScreenHat" }, { "SettingsSF.prevHatsButton", "ScreenHat" },
+            { "SettingsSF.hatTransitionParent", "ScreenHat" }, { "SettingsSF.earningMessage", "ScreenHat" }, { "SettingsSF.hatSelected", "ScreenHat" },
+            { "SettingsSF.opponentChoice3", "ScreenHat" }, { "SettingsSF.selectedText", "selectedSign" }, { "SettingsSF.hatShelves", "hatTransitionParent" },
+            { "Options.moveDrag", "leftSidePC" }, { "Options.moveButtons", "leftSidePC" }, { "Options.moveCorners", "leftSidePC" },
+            { "Options.selectButton", "rightSide" }, { "Options.selectDrag", "rightSide" }, { "Options.resCountdownText", "resPopup" },
+            { "Options.P1Keyboard", "controlsPopup" }, { "Options.P1Up", "controlsPopup" }, { "Options.P1Down", "controlsPopup" },
+            { "Options.P1Left", "controlsPopup" }, { "Options.P1Right", "controlsPopup" }, { "Options.P1Jump", "controlsPopup" },
+            { "Options.P1Quick", "controlsPopup" }, { "Options.P1Dash", "controlsPopup" }, { "Options.P1QuickUp", "controlsPopup" },
+            { "Options.P1QuickDown", "controlsPopup" }, { "Options.P1Start", "controlsPopup" }, { "Options.P2Keyboard", "controlsPopup" },
+            { "Options.P2Up", "controlsPopup" }, { "Options.P2Down", "controlsPopup" }, { "Options.P2Left", "controlsPopup" },
+            { "Options.P2Right", "controlsPopup" }, { "Options.P2Jump", "controlsPopup" }, { "Options.P2Quick", "controlsPopup" },
+            { "Options.P2Dash", "controlsPopup" }, { "Options.P2QuickUp", "controlsPopup" }, { "Options.P2QuickDown", "controlsPopup" },
+            { "Options.P2Start", "controlsPopup" }, { "Options.P2PressAnyText", "controlsPopup" },
+            { "StoreMobile.gentsBuyButtons", "gentsGroup" }, { "StoreMobile.gentsOwnedBanners", "gentsGroup" }, { "StoreMobile.gentsPriceLabels", "gentsBuyButtons" },
+            { "StoreMobile.hatsBuyButtons", "hatsGroup" }, { "StoreMobile.hatsOwnedBanners", "hatsGroup" }, { "StoreMobile.hatsPriceLabels", "hatsBuyButtons" },
+            { "StoreMobile.levelsBuyButtons", "levelGroup" }, { "StoreMobile.levelsOwnedBanners", "levelGroup" }, { "StoreMobile.levelsPriceLabels", "levelsBuyButtons" },
+            { "StoreMobile.packBuyButtons[0]", "bundleGroup" }, { "StoreMobile.packBuyButtons[2]", "bundleGroup" }, { "StoreMobile.packBuyButtons[4]", "bundleGroup" },
+            { "StoreMobile.packBuyButtons[1]", "packPage[0]" }, { "StoreMobile.packBuyButtons[3]", "packPage[1]" }, { "StoreMobile.packBuyButtons[5]", "packPage[2]" },
+            { "StoreMobile.ownedBanners", "bundleGroup" }, { "StoreMobile.packsPriceLabels", "bundleGroup" }, { "StoreMobile.packOwnedBanners", "packPage" },
+            { "Store.packBuyButtons[1]", "packPage[0]" }, { "Store.packBuyButtons[3]", "packPage[1]" }, { "Store.packBuyButtons[5]", "packPage[2]" },
+            { "Store.packOwnedBanners", "packPage" },
         };
 
         /// <summary>Where a method's button sits inside its screen, by the field that names the part.</summary>
         static readonly Dictionary<string, string> ButtonPlaces = new Dictionary<string, string>
         {
-            { "ModeChallenge", "ScreenMode" }, { "ModeVersus", "ScreenMode" }, { "ModeScore", "ScreenMode" },
-            { "ArcadeModeScore", "arcadeModeButtons" }, { "ArcadeModeChallenge", "arcadeModeButtons" },
-            { "Level1", "ScreenLevel" }, { "Level2", "ScreenLevel" }, { "Level3", "ScreenLevel" }, { "Level4", "ScreenLevel" },
-            { "Level5", "ScreenLevel" }, { "Level6", "ScreenLevel" }, { "DifficultyBronze", "challengeButtons" },
-            { "DifficultySilver", "challengeButtons" }, { "DifficultyGold", "challengeButtons" }, { "DifficultyUltra", "challengeButtons" },
-            { "BackFromScreenCharacter", "ScreenCharacter" }, { "BackFromScreenHat", "ScreenHat" }, { "NextHats", "ScreenHat" },
-            { "PreviousHats", "ScreenHat" }, { "CloseHatEarningMessage", "earningMessage" }, { "TitleScreen", "ScreenMode" },
+            { "ArcadeModeScore", "arcadeModeButtons" }, { "ArcadeModeChallenge", "arcadeModeButtons" }, { "BackFromScreenLevel", "ScreenLevel" },
+            { "BackFromScreenHat", "ScreenHat" }, { "CloseHatEarningMessage", "earningMessage" }, { "TitleScreen", "ScreenMode" },
+            { "ControlsDone", "controlsPopup" }, { "Default", "controlsPopup" }, { "Keep", "resPopup" }, { "Revert", "resPopup" },
+            { "Pack1", "bundleGroup" }, { "Pack2", "bundleGroup" }, { "Pack3", "bundleGroup" }, { "Remap", "controlsPopup" },
         };
 
         /// <summary>Field types that the builder leaves alone: the assets' own internals.</summary>
@@ -182,7 +287,7 @@ namespace Host
             Single<AudioManager>("AudioManager");
             Single<UIManager>("UIManager");
             HatCollection hats = Single<HatCollection>("HatCollection");
-            hats.hatInfo = Enum.GetValues(typeof(eHat)).Cast<eHat>().Select(h => new HatInfo { hatName = h.ToString(), hatType = h, animFrame = (int)h, requiredHats = 5 }).ToArray();
+            hats.hatInfo = Enum.GetValues(typeof(eHat)).Cast<eHat>().Select(Hat).ToArray();
             Single<CameraManager>("CameraManager");
             Single<TutorialManager>("TutorialManager");
             Single<ScorePlusManager>("ScorePlusManager");
@@ -203,7 +308,59 @@ namespace Host
             boards.scores = Texts(title.leaderboardScreen, "score", Leaderboards.TableSize);
             for (int i = 0; i < toWire.Count; i++) Wire(toWire[i], toWire[i].gameObject, 0);
             Buttons(title);
-            Shelves((SettingsSF)singles[typeof(SettingsSF)]);
+            SettingsSF settings = (SettingsSF)singles[typeof(SettingsSF)];
+            settings.attractModeDelay = 60f;
+            Characters(settings);
+            Shelves(settings);
+            Place();
+            Layout(singles.Values.Select(c => c.transform.root).Concat(new[] { title.quitPopup, title.ratePopup, title.leaderboardScreen }.Select(g => g.transform)).Distinct());
+        }
+
+        /// <summary>
+        /// The character screen: one row of icon buttons that both players' pickers share (player 2's
+        /// presses go to his picker), each with its lock icon, and the fighters' names.
+        /// </summary>
+        void Characters(SettingsSF settings)
+        {
+            string[] methods = { "SelectMax", "SelectBarnabas", "SelectGunn", "SelectPenny", "SelectClements", "SelectWatson", "SelectOctodad",
+                "SelectBear", "SelectKing1", "SelectKing2", "SelectKing3", "SelectKing4", "SelectKing5", "SelectRandom" };
+            CharacterSelectSF one = settings.characterSelect1, two = settings.characterSelect2;
+            two.bP2 = true;
+            GameObject row = new GameObject("CharacterIcons");
+            row.transform.parent = settings.ScreenCharacter.transform;
+            GameObject[] icons = methods.Select(m =>
+            {
+                IconButton icon = (IconButton)Button(row.transform, one, m, typeof(IconButton));
+                icon.scriptWithMethodToInvoke2 = two;
+                icon.icon = new GameObject("lock", typeof(MeshRenderer), typeof(PackedSprite)).GetComponent<PackedSprite>();
+                icon.icon.transform.parent = icon.transform;
+                return icon.gameObject;
+            }).ToArray();
+            one.CharacterIcons = two.CharacterIcons = icons;
+            SettingsSF.CharacterIcons parts = settings.characterIcons;
+            parts.parentObject = row;
+            (parts.gunn, parts.penny, parts.clements, parts.watson, parts.octodad, parts.rami) = (icons[2], icons[3], icons[4], icons[5], icons[6], icons[7]);
+            (parts.king1, parts.king2, parts.king3, parts.king4, parts.king5) = (icons[8], icons[9], icons[10], icons[11], icons[12]);
+            foreach (CharacterSelectSF picker in new[] { one, two })
+            {
+                for (int i = 0; i < 13; i++) picker.Names[i].GetComponent<SpriteText>().Text = ((eCharacter)i).ToString();
+                // The store text's copies are its shadows.
+                for (int i = 1; i < picker.storeText.Length; i++) picker.storeText[i].transform.parent = picker.storeText[0].transform;
+            }
+            settings.localVersusButton = settings.versusModeButton.GetComponentsInChildren<SpriteText>(true)[0];
+        }
+
+        /// <summary>
+        /// The hat catalogue: hats 0-1 are free, 2-27 are earned by stacking 5 more hats each, 28-43 are
+        /// the challenge hats (four difficulties of each level) and 44-59 come with the three hat packs.
+        /// </summary>
+        static HatInfo Hat(eHat hat)
+        {
+            int i = (int)hat;
+            var info = new HatInfo { hatName = hat.ToString(), hatType = hat, animFrame = i, requiredHats = i >= 2 && i < 28 ? 5 * (i - 1) : 0 };
+            if (i >= 28 && i < 44) (info.bLevelLocked, info.levelUnlock, info.levelUnlockDifficulty) = (true, (eLevel)((i - 28) / 4), (i - 28) % 4);
+            if (i >= 44) info.DLCPack = i < 49 ? 1 : i < 54 ? 2 : 3;
+            return info;
         }
 
         Gentlemen Player(string name, bool ai)
@@ -226,9 +383,8 @@ namespace Host
                 for (int i = 0; i < 20; i++)
                 {
                     eHat hat = (eHat)(shelf * 20 + i);
-                    GameObject go = new GameObject(hat.ToString(), typeof(MeshRenderer), typeof(BoxCollider));
-                    go.transform.parent = settings.hatShelves[shelf].transform;
-                    go.AddComponent<UIButton>().methodToInvoke = "SelectHat";
+                    GameObject go = Button(settings.hatShelves[shelf].transform, null, "SelectHat", typeof(UIButton), hat.ToString()).gameObject;
+                    go.AddComponent<MeshRenderer>();
                     MenuHat menuHat = go.AddComponent<MenuHat>();
                     menuHat.hat = hat;
                     menuHat.progressPrefab = progressPrefab;
@@ -266,21 +422,70 @@ namespace Host
             }
         }
 
-        static UIButton Button(Transform parent, MonoBehaviour target, string method)
+        /// <summary>A control that invokes the method on target, named after the method and labelled with it, which the ButtonManager navigates.</summary>
+        static AutoSpriteControlBase Button(Transform parent, MonoBehaviour target, string method, Type control = null, string name = null)
         {
-            GameObject go = new GameObject(method);
+            name = name ?? method;
+            GameObject go = new GameObject(name);
             MonoBehaviour screen = parent.GetComponent<MonoBehaviour>();
-            FieldInfo place = ButtonPlaces.TryGetValue(method, out string part) ? screen?.GetType().GetField(part) : null;
+            FieldInfo place = ButtonPlaces.TryGetValue(method.StartsWith("Remap") ? "Remap" : method, out string part) ? screen?.GetType().GetField(part) : null;
             if (place != null && place.GetValue(screen) is GameObject holder) parent = holder.transform;
-            bool first = parent.GetComponentsInChildren<ControllerButtons>(true).Length == 0;
             go.transform.parent = parent;
-            UIButton button = go.AddComponent<UIButton>();
-            go.AddComponent<ControllerButtons>().bFirstButton = first;
+            var button = (AutoSpriteControlBase)go.AddComponent(control ?? typeof(UIButton));
+            ControllerButtons buttons = go.AddComponent<ControllerButtons>();
+            buttons.bFirstButton = FirstButtons.Contains(method);
+            buttons.bStartButton = StartButtons.Contains(method);
+            buttons.bBackButton = BackButtons.Contains(method);
             button.scriptWithMethodToInvoke = target;
             button.methodToInvoke = method;
             go.AddComponent<BoxCollider>();
-            Label(go, method);
+            if (button is UISlider) new GameObject("knob", typeof(UIScrollKnob)).transform.parent = go.transform;
+            Label(go, name);
             return button;
+        }
+
+        /// <summary>Moves each part that sits inside another into it.</summary>
+        void Place()
+        {
+            foreach (var entry in Inside)
+            {
+                string[] key = entry.Key.Split('.');
+                Component owner = Owner(key[0]);
+                object value = owner.GetType().GetField(key[1].Split('[')[0]).GetValue(owner);
+                int only = key[1].Contains("[") ? int.Parse(key[1].Split('[')[1].TrimEnd(']')) : -1;
+                object[] parts = value is Array array ? array.Cast<object>().ToArray() : new[] { value };
+                for (int i = 0; i < parts.Length; i++)
+                    if (only < 0 || only == i) Of(parts[i]).parent = Of(Element(owner, entry.Value, i));
+            }
+        }
+
+        Component Owner(string typeName) { return singles.Values.First(c => c.GetType().Name == typeName); }
+
+        static object Element(Component owner, string spec, int i)
+        {
+            object value = owner.GetType().GetField(spec.Split('[')[0]).GetValue(owner);
+            if (spec.Contains("[")) i = int.Parse(spec.Split('[')[1].TrimEnd(']'));
+            return value is Array array ? array.GetValue(i) : value;
+        }
+
+        static Transform Of(object part) { return part is GameObject go ? go.transform : ((Component)part).transform; }
+
+        /// <summary>
+        /// Lays each top-level object's buttons out in rows, in the order they stand, so that the
+        /// ButtonManager finds their neighbours; buttons inside a popup are popup buttons.
+        /// </summary>
+        static void Layout(IEnumerable<Transform> roots)
+        {
+            foreach (Transform root in roots)
+            {
+                int k = 0;
+                foreach (ControllerButtons button in root.GetComponentsInChildren<ControllerButtons>(true))
+                {
+                    button.transform.position = new Vector3(-500f + k % 6 * 200f, 320f - k / 6 * 60f, 0f);
+                    k++;
+                    for (Transform t = button.transform; t != null; t = t.parent) button.bPopupButton |= Popups.Contains(t.name);
+                }
+            }
         }
 
         static void Label(GameObject go, string text)
@@ -326,7 +531,7 @@ namespace Host
                     if (((Array)value).Length > 0) continue;
                     int size = Sizes.TryGetValue(key, out int n) ? n : DefaultSize;
                     Array items = Array.CreateInstance(t.GetElementType(), size);
-                    for (int i = 0; i < size; i++) items.SetValue(Make(t.GetElementType(), f.Name + i, owner, depth), i);
+                    for (int i = 0; i < size; i++) items.SetValue(Make(t.GetElementType(), f.Name + i, owner, depth, key + "[" + i + "]"), i);
                     f.SetValue(target, items);
                 }
                 else if ((t == typeof(Material) || t == typeof(Texture) || t == typeof(AudioClip)) && value == null)
@@ -347,19 +552,34 @@ namespace Host
             if (type == typeof(Camera)) return name.ToLower().Contains("ui") || name.ToLower().Contains("button") ? uiCamera : mainCamera;
             if (type == typeof(Gentlemen)) return name.Contains("2") ? player2 : player1;
             if (singles.TryGetValue(type, out Component single)) return single;
+            if (SameAs.TryGetValue(key, out var same)) return same.owner.GetField(same.field).GetValue(singles[same.owner]);
             if (type == typeof(GameObject) && Parts.ContainsKey(key)) return singles[Parts[key]].gameObject;
-            GameObject go = new GameObject(name);
-            if (name.Contains("Prefab") || name.Contains("prefab") || PrefabNames.Contains(name)) Prefab(go, name);
-            else if (Inside.TryGetValue(key, out string part) && owner.GetComponent(key.Split('.')[0]) is Component screen
-                && screen.GetType().GetField(part).GetValue(screen) is GameObject holder) go.transform.parent = holder.transform;
-            else go.transform.parent = owner.transform;
-            if (StartHidden.Contains(name)) go.SetActive(false);
-            if (name.Contains("Button") || name.Contains("button"))
+            string field = key.Split('[')[0], element = key.Contains("[") ? key.Split('[')[1].TrimEnd(']') : "";
+            GameObject go;
+            bool button = FieldButtons.TryGetValue(key, out var made);
+            if (!button && ElementButtons.TryGetValue(field, out string[] methods))
             {
-                go.AddComponent<BoxCollider>();
-                Label(go, "");
+                made = (Owner(field.Split('.')[0]).GetType(), methods[int.Parse(element)]);
+                button = true;
             }
-            string field = key == "" ? name.TrimEnd("0123456789".ToCharArray()) : key.Split('.')[1];
+            if (button)
+            {
+                Type control = typeof(AutoSpriteControlBase).IsAssignableFrom(type) ? type : typeof(UIButton);
+                go = Button(owner.transform, (MonoBehaviour)singles[made.target], made.method, control, made.method == "" ? name : null).gameObject;
+            }
+            else
+            {
+                go = new GameObject(name);
+                if (name.Contains("Prefab") || name.Contains("prefab") || PrefabNames.Contains(name)) Prefab(go, name);
+                else go.transform.parent = owner.transform;
+                if (name.Contains("Button") || name.Contains("button"))
+                {
+                    go.AddComponent<BoxCollider>();
+                    Label(go, "");
+                }
+            }
+            field = field == "" ? name.TrimEnd("0123456789".ToCharArray()) : field.Split('.')[1];
+            if (StartHidden.Contains(name) || StartHidden.Contains(field)) go.SetActive(false);
             if (Holds.TryGetValue(field, out var holds))
             {
                 foreach (Type t in holds.own ?? new Type[0]) Add(go, t);
@@ -370,11 +590,14 @@ namespace Host
                     Add(child, holds.child[0], depth);
                 }
             }
-            if (type == typeof(GameObject)) return go;
-            if (type == typeof(Transform)) return go.transform;
-            if (type == typeof(Component) || type == typeof(MonoBehaviour) || type.IsAbstract) return null;
-
-            return go.GetComponent(type) ?? Add(go, type, depth);
+            object result = type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform
+                : type == typeof(Component) || type == typeof(MonoBehaviour) || type.IsAbstract ? null : go.GetComponent(type) ?? Add(go, type, depth);
+            if (SceneTexts.TryGetValue(key.Split('[')[0], out string text))
+            {
+                if (go.GetComponent<SpriteText>() != null) go.GetComponent<SpriteText>().Text = text;
+                else Label(go, text);
+            }
+            return result;
         }
 
         /// <summary>Adds a component, with the renderer that a sprite needs, and wires a game component's fields.</summary>

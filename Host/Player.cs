@@ -24,6 +24,7 @@ namespace Host
             Engine.RegisterScene("ResolutionLoad", BarScene.BuildResolutionLoad);
             Application.LoadLevel("Bar");
             Frame();
+            Frame();
         }
 
         public bool Quit { get { return Engine.QuitRequested; } }
@@ -59,23 +60,36 @@ namespace Host
 
         static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
 
-        /// <summary>Presses the active button of that name, as a mouse click does.</summary>
+        /// <summary>Presses the active button of that name whose collider takes clicks, as a mouse click does.</summary>
         public void Click(string name)
         {
-            AutoSpriteControlBase button = UnityEngine.Object.FindObjectsOfType<AutoSpriteControlBase>().FirstOrDefault(b => b.name == name);
+            AutoSpriteControlBase button = UnityEngine.Object.FindObjectsOfType<AutoSpriteControlBase>().FirstOrDefault(b => b.name == name && (b.collider == null || b.collider.enabled));
             if (button == null) { output.WriteLine("no active button " + name); return; }
             POINTER_INFO ptr = new POINTER_INFO { type = POINTER_INFO.POINTER_TYPE.MOUSE, evt = POINTER_INFO.INPUT_EVENT.PRESS };
             button.OnInput(ref ptr);
+            Input.Press(KeyCode.Mouse0);
+            releaseNext.Add(KeyCode.Mouse0);
         }
 
-        /// <summary>Each active top-level object's active texts.</summary>
+        /// <summary>
+        /// Each active top-level object's active texts that are on the screen, a text's shadow copies
+        /// once; a player's highlighted button is marked "P1>" or "P2>".
+        /// </summary>
         public void Show()
         {
+            ButtonManager buttons = ButtonManager.Instance;
             foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
             {
-                string[] texts = root.GetComponentsInChildren<SpriteText>().Select(t => t.Text).Where(t => t != "").ToArray();
+                string[] texts = root.GetComponentsInChildren<SpriteText>().Where(t => t.Text != "" && (t.renderer == null || t.renderer.isVisible) && t.transform.parent?.GetComponent<SpriteText>()?.Text != t.Text)
+                    .Select(t => Mark(t, buttons, 1) + Mark(t, buttons, 2) + t.Text).ToArray();
                 if (texts.Length > 0) output.WriteLine(root.name + ": " + string.Join(" | ", texts).Replace("\n", " / "));
             }
+        }
+
+        static string Mark(SpriteText text, ButtonManager buttons, int player)
+        {
+            ControllerButtons current = buttons == null ? null : player == 1 ? buttons.currentButton : buttons.currentButton2;
+            return current != null && text.transform.parent == current.transform && (player == 1 || GameManager.Inst.numPlayers == 2) ? "P" + player + ">" : "";
         }
     }
 }

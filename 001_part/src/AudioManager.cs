@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Plays the game's sounds by name through a pool of SFX objects (each an AudioSource with an SFX
 /// component, which hands itself back when its clip ends), and the music through one source. Sound
-/// volumes follow GameManager.SFXVolume, music GameManager.MusicVolume times the music level.
+/// volumes follow GameManager.SFXVolume, music half GameManager.MusicVolume times the music level.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
@@ -20,6 +20,7 @@ public class AudioManager : MonoBehaviour
 	private float fadeTarget = 1f;
 	private float fadeSpeed = 0f;
 	private float lastRealTime;
+	private float appliedVolume = -1f;
 
 	void Awake()
 	{
@@ -54,7 +55,11 @@ public class AudioManager : MonoBehaviour
 		lastRealTime = Time.realtimeSinceStartup;
 		if (fadeSpeed > 0f)
 			musicLevel = Mathf.Abs(fadeTarget - musicLevel) <= fadeSpeed * step ? fadeTarget : musicLevel + Mathf.Sign(fadeTarget - musicLevel) * fadeSpeed * step;
-		musicSource.volume = musicLevel * (GameManager.Inst != null ? GameManager.Inst.MusicVolume : 1f);
+		// Set only when the level or the saved volume changes, so the options screen can preview
+		// its slider on the same source; playback is half the stored value, as there.
+		float volume = musicLevel * (GameManager.Inst != null ? GameManager.Inst.MusicVolume : 1f) / 2f;
+		if (volume != appliedVolume)
+			musicSource.volume = appliedVolume = volume;
 	}
 
 	public SFX Play(string clipName) { return Play(clipName, false, 0f, 1f); }

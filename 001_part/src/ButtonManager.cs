@@ -387,10 +387,31 @@ public class ButtonManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Does nothing with the button, the player or the pointer as shown.
+	/// Makes the button the player's current one: the old one goes back to normal and the new one
+	/// is highlighted. With a controller the player's pointer is shown for it, while an icon button
+	/// gets no pointer and takes the focus as an event of its own, pressed by that player.
 	/// </summary>
 	public void SetCurrentButton(AutoSpriteControlBase button, int playerID, ref ControllerButtons currentButtonRef, ref GameObject pointerRef)
 	{
+		if(currentButtonRef != null && currentButtonRef.GetComponent<UIButton>()) {
+			currentButtonRef.GetComponent<UIButton>().SetControlState(UIButton.CONTROL_STATE.NORMAL);
+		}
+		currentButtonRef = button != null ? button.GetComponent<ControllerButtons>() : null;
+		if(currentButtonRef == null) {
+			return;
+		}
+		if(button.GetComponent<UIButton>()) {
+			button.GetComponent<UIButton>().SetControlState(UIButton.CONTROL_STATE.HIGHLIGHTED);
+		}
+		if(GameManager.Inst.bController) {
+			pointerRef.SetActive(button.GetComponent<IconButton>() == null);
+			if(button.GetComponent<IconButton>() != null) {
+				POINTER_INFO touch = new POINTER_INFO();
+				touch.type = POINTER_INFO.POINTER_TYPE.UP1;
+				touch.evt = POINTER_INFO.INPUT_EVENT.PRESS;
+				button.OnInput(ref touch, playerID);
+			}
+		}
 	}
 	
 	public void CurrentButtonDisabled(ref ControllerButtons currentButtonRef)

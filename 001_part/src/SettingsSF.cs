@@ -444,6 +444,7 @@ public class SettingsSF : MonoBehaviour
 
     public void EnableScreenLevel()
     {
+        ScreenMode.SetActive(false);
         ScreenCharacter.SetActive(false);
         ScreenLevel.SetActive(true);
         ScreenHat.SetActive(false);
@@ -548,6 +549,7 @@ public class SettingsSF : MonoBehaviour
 
     public void EnableScreenHat()
     {
+        ScreenMode.SetActive(false);
         ScreenCharacter.SetActive(false);
         ScreenLevel.SetActive(false);
         ScreenHat.SetActive(true);

@@ -44,6 +44,8 @@ public struct POINTER_INFO
 public class AutoSpriteControlBase : AutoSpriteBase
 {
     public MonoBehaviour scriptWithMethodToInvoke;
+    /// <summary>Where set, player 2's presses invoke the method on this script instead.</summary>
+    public MonoBehaviour scriptWithMethodToInvoke2;
     public string methodToInvoke = "";
     public string Text
     {
@@ -55,12 +57,17 @@ public class AutoSpriteControlBase : AutoSpriteBase
     {
         if (ptr.evt == POINTER_INFO.INPUT_EVENT.PRESS) Pressed();
     }
-    public void OnInput(ref POINTER_INFO ptr, int player) { OnInput(ref ptr); }
-
-    protected virtual void Pressed()
+    public void OnInput(ref POINTER_INFO ptr, int player)
     {
-        if (scriptWithMethodToInvoke != null && methodToInvoke != "")
-            scriptWithMethodToInvoke.Invoke(methodToInvoke, 0f);
+        if (player == 2 && scriptWithMethodToInvoke2 != null && ptr.evt == POINTER_INFO.INPUT_EVENT.PRESS) Pressed(scriptWithMethodToInvoke2);
+        else OnInput(ref ptr);
+    }
+
+    protected virtual void Pressed() { Pressed(scriptWithMethodToInvoke); }
+
+    void Pressed(MonoBehaviour script)
+    {
+        if (script != null && methodToInvoke != "") script.Invoke(methodToInvoke, 0f);
     }
 }
 

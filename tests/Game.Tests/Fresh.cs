@@ -9,6 +9,7 @@ static class Fresh
     {
         string prefs = Path.Combine(Path.GetTempPath(), "game-prefs-" + Guid.NewGuid() + ".json");
         Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
+        GameManager.bArcade = false; // as a new process starts
         Engine.Reset();
         return prefs;
     }
@@ -22,4 +23,43 @@ static class Fresh
             input.Update();
         }
     }
+}
+
+/// <summary>A test that drives the host's commands on the Bar scene, with prefs of its own.</summary>
+public abstract class HostTest : IDisposable
+{
+    protected readonly StringWriter output = new StringWriter();
+    readonly TextWriter console = Console.Out;
+    protected Host.Player player;
+
+    protected HostTest()
+    {
+        Fresh.Start();
+        Console.SetOut(output);
+        player = new Host.Player(output);
+    }
+
+    public void Dispose() { Console.SetOut(console); }
+
+    /// <summary>Runs each command and its frames; returns what they printed.</summary>
+    protected string Run(params string[] commands)
+    {
+        output.GetStringBuilder().Clear();
+        foreach (string command in commands)
+        {
+            Xunit.Assert.True(player.Execute(command));
+            do player.Frame(); while (player.WaitFrames > 0);
+        }
+        return output.ToString();
+    }
+
+    /// <summary>Starts the program again on the same prefs, as a restart does.</summary>
+    protected void Restart()
+    {
+        PlayerPrefs.Save();
+        Engine.Reset();
+        player = new Host.Player(output);
+    }
+
+    protected static Title Title { get { return GameManager.Inst.title; } }
 }

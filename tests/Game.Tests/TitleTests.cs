@@ -3,39 +3,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The title screen's jobs, driven through the host's commands on the Bar scene it builds.</summary>
-public class TitleTests : IDisposable
+public class TitleTests : HostTest
 {
-    readonly StringWriter output = new StringWriter();
-    readonly TextWriter console = Console.Out;
-    readonly Player player;
-
-    public TitleTests()
-    {
-        Fresh.Start();
-        Console.SetOut(output);
-        player = new Player(output);
-    }
-
-    public void Dispose() { Console.SetOut(console); }
-
-    string Run(params string[] commands)
-    {
-        output.GetStringBuilder().Clear();
-        foreach (string command in commands)
-        {
-            Assert.True(player.Execute(command));
-            do player.Frame(); while (player.WaitFrames > 0);
-        }
-        return output.ToString();
-    }
-
-    static Title Title { get { return GameManager.Inst.title; } }
-
     [Fact]
     public void TitleScreenComesUpWithVersionAndMenuMusic()
     {
         string version = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", "version.txt")).Trim();
-        Assert.Contains("Title: ver " + version, Run("show"));
+        Assert.Matches("Title: .*ver " + version, Run("show"));
         Assert.Equal("Menu", AudioManager.Instance.musicSource.clip.name);
         Assert.True(AudioManager.Instance.musicSource.isPlaying);
     }
@@ -62,15 +36,14 @@ public class TitleTests : IDisposable
         string mail = Run("click RatePrompt", "click Feedback");
         Assert.Matches(@"OpenURL mailto:feedback@studio\.example\?subject=\S+%20Feedback&body=Dear%20Sir%20or%20Madam%2C%0A%0A", mail);
 
-        Engine.Reset();
-        new Player(output);
+        Restart();
         Run("click Credits", "click TitleScreen");
         Assert.True(Title.maxNormal.activeSelf);
         Assert.False(Title.maxRate.activeSelf);
     }
 
     [Theory]
-    [InlineData("Settings", "settings", "TitleScreen", "settings: ModeChallenge | ModeVersus | ModeScore")]
+    [InlineData("Settings", "settings", "TitleScreen", "ModeChallenge | Wifi Versus")]
     [InlineData("Options", "options", "Done", "options: MoveDrag")]
     [InlineData("Credits", "credits", "TitleScreen", " / Special Thanks")]
     [InlineData("MoreGames", "moreGames", "TitleScreen", "moreGames: BringUpOrganTrail")]
@@ -129,7 +102,7 @@ public class LeaderboardTests
         GameManager.Inst.title.LeaderboardScreen();
         player.Frame();
         player.Show();
-        Assert.Contains("leaderboardScreen: P80 | P50 | P30 | 80 | 50 | 30 | TitleScreen", shown.ToString());
+        Assert.Contains("leaderboardScreen: P80 | P50 | P30 | 80 | 50 | 30 | P1>TitleScreen", shown.ToString());
 
         Leaderboards.ClearHighScores();
         Assert.False(PlayerPrefs.HasKey("HighScoresSimple0"));
