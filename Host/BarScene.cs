@@ -21,7 +21,7 @@ namespace Host
         public static void BuildResolutionLoad() { new GameObject("ResolutionLoader", typeof(ResolutionLoader)); }
     }
 
-    class Builder
+    partial class Builder
     {
         /// <summary>How many elements an array field gets; others get DefaultSize.</summary>
         static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>
@@ -35,7 +35,14 @@ namespace Host
             { "StoreMobile.levelsOwnedBanners", 2 }, { "StoreMobile.levelsPriceLabels", 2 }, { "StoreMobile.packBuyButtons", 6 },
             { "StoreMobile.packsPriceLabels", 3 }, { "StoreMobile.packPage", 3 }, { "StoreMobile.packOwnedBanners", 3 },
             { "StoreMobile.ownedBanners", 3 }, { "StoreMobile.packs", 3 }, { "Store.packBuyButtons", 6 }, { "Store.packPage", 3 },
-            { "Store.packOwnedBanners", 3 }, { "Store.ownedBanners", 3 }, { "Store.packs", 3 },
+            { "Store.packOwnedBanners", 3 }, { "Store.ownedBanners", 3 }, { "Store.packs", 3 }, { "GameManager.P1ScoreText", 5 },
+            { "GameManager.P2ScoreText", 5 }, { "GameManager.HighScoreText", 5 }, { "GameManager.Timer", 5 }, { "GameManager.envLevels", 5 },
+        };
+
+        /// <summary>Text arrays whose first text is the one read; the others are its shadows, inside it.</summary>
+        static readonly HashSet<string> Shadowed = new HashSet<string>
+        {
+            "GameManager.P1ScoreText", "GameManager.P2ScoreText", "GameManager.HighScoreText", "GameManager.Timer", "CharacterSelectSF.storeText",
         };
         const int DefaultSize = 12;
 
@@ -74,6 +81,10 @@ namespace Host
             { "StoreMobile.gentsBtn", (typeof(StoreMobile), "Gents") }, { "StoreMobile.hatsBtn", (typeof(StoreMobile), "Hats") },
             { "StoreMobile.levelsBtn", (typeof(StoreMobile), "Levels") }, { "StoreMobile.bundlesBtn", (typeof(StoreMobile), "Bundles") },
             { "StoreMobile.restoreButton", (typeof(StoreMobile), "Restore") }, { "Store.restoreButton", (typeof(Store), "Restore") },
+            { "GameManager.pauseButton", (typeof(GameManager), "PauseGame") }, { "EndScore.retryButton", (typeof(EndScore), "Retry") },
+            { "EndScore.leaderboardsButton", (typeof(EndScore), "LeaderboardScreen") }, { "EndScore.mainMenuButton", (typeof(EndScore), "MainMenu") },
+            { "EndScore.facebookButton", (typeof(EndScore), "Facebook") }, { "GameOver.backButton", (typeof(GameOver), "Quit") },
+            { "GameOver.rematchButton", (typeof(GameOver), "Rematch") },
         };
 
         /// <summary>Fields that name the same object as another component's field.</summary>
@@ -99,13 +110,18 @@ namespace Host
             { "SettingsSF.p2JoinController", "Player 2: press a key to join" }, { "SettingsSF.opponentChoice2", "Opponent's Choice..." },
             { "SettingsSF.aiText", "Choose your opponent" }, { "Store.instructionsText", "Tap a pack to see what it holds." },
             { "StoreMobile.gentsOwnedBanners", "" }, { "StoreMobile.hatsOwnedBanners", "" }, { "StoreMobile.levelsOwnedBanners", "" },
+            { "EndScore.textField", "" }, { "GameManager.pauseScreen", "Paused" }, { "Instructions.KeyboardMove", "A D: move" },
+            { "Instructions.KeyboardDash", "W S: choose a hat, SPACE: jump it, SHIFT: dash" }, { "Instructions.KeyboardMoveP1", "P1 A D: move" },
+            { "Instructions.KeyboardDashP1", "P1 W S: choose a hat, SPACE: jump it" }, { "Instructions.KeyboardMoveP2", "P2 J L: move" },
+            { "Instructions.KeyboardDashP2", "P2 I K: choose a hat, RIGHT SHIFT: jump it" }, { "Instructions.ControllerMove", "Stick: move" },
+            { "Instructions.ControllerDash", "Up Down: choose a hat, A: jump it" },
         };
 
         /// <summary>The button that takes the focus when its screen part opens, by method.</summary>
         static readonly HashSet<string> FirstButtons = new HashSet<string>
         {
             "Settings", "ModeScore", "DifficultyBronze", "ArcadeModeScore", "Level1", "Level4", "Ready3", "MoveDrag", "ControlsDone", "Keep", "CloseQuit",
-            "Rate", "CloseHatEarningMessage", "TitleScreen", "Gents", "Pack1", "Retry",
+            "Rate", "CloseHatEarningMessage", "Gents", "Pack1", "Retry",
         };
         /// <summary>Buttons that Start (Return) and Shift (LeftShift) press, by method.</summary>
         static readonly HashSet<string> StartButtons = new HashSet<string> { "Ready1", "Ready3", "Keep", "ControlsDone", "Retry" };
@@ -144,7 +160,8 @@ namespace Host
                 "RemapP2Up", "RemapP2Down", "RemapP2Left", "RemapP2Right", "RemapP2Jump", "RemapP2Quick", "RemapP2Dash", "RemapP2QuickUp", "RemapP2QuickDown", "RemapP2Start",
                 "ControlsDone", "Default" } },
             { typeof(SettingsSF), new[] { "ArcadeModeScore", "ArcadeModeChallenge", "BackFromScreenLevel", "BackFromScreenHat", "CloseHatEarningMessage" } },
-            { typeof(EndScore), new[] { "Retry", "MainMenu", "LeaderboardScreen", "Tweet", "Facebook" } },
+            { typeof(EndScore), new[] { "Tweet" } },
+            { typeof(GameManager), new[] { "PauseGame", "MainMenu" } },
             { typeof(GameOver), new[] { "ConnectionDroppedOkay" } },
             { typeof(MoreGames), new[] { "BringUpOrganTrail" } },
             { typeof(MultiplayerSelect), new[] { "ConnectionAttemptRejected", "Reject", "Accept", "ClosePrompt", "Join1", "Join2", "Join3", "Join4", "Join5", "Offline" } },
@@ -181,6 +198,7 @@ namespace Host
             { "pointer2", (null, new[] { typeof(PackedSprite) }) }, { "pauseButton", (new[] { typeof(BoxCollider) }, null) },
             { "Names", (new[] { typeof(SpriteText) }, null) }, { "Characters", (new[] { typeof(SuperSprite) }, null) },
             { "opponentChoice3", (new[] { typeof(SpriteText) }, null) }, { "progress", (new[] { typeof(MyProgressBar) }, null) },
+            { "currentUnlockSprite", (new[] { typeof(PackedSprite) }, new[] { typeof(SpriteText) }) },
         };
 
         /// <summary>Objects (or array fields) that the code shows when their time comes: they start hidden.</summary>
@@ -193,7 +211,7 @@ namespace Host
             "prompt", "readyAI", "readyButton1", "readyButton3", "readyScreenButton", "rematchButton", "resPopup", "restoreButton",
             "selectedSign", "selectedStar", "storeButton", "storeButton1", "storeButton2", "storeButton3", "textWaiting", "ultraButton",
             "unlocked", "youStacked", "yourScore", "gentsOwnedBanners", "hatsOwnedBanners", "levelsOwnedBanners", "packOwnedBanners",
-            "ownedBanners", "packPage", "levelStoreText",
+            "ownedBanners", "packPage", "levelStoreText", "retryButton", "leaderboardsButton", "mainMenuButton", "Controls",
         };
 
         /// <summary>Parts that sit inside another part of their screen: field (or field[i]) → the field that holds it (an array holds element by element).</summary>
@@ -235,7 +253,12 @@ namespace Host
             { "StoreMobile.packBuyButtons[1]", "packPage[0]" }, { "StoreMobile.packBuyButtons[3]", "packPage[1]" }, { "StoreMobile.packBuyButtons[5]", "packPage[2]" },
             { "StoreMobile.ownedBanners", "bundleGroup" }, { "StoreMobile.packsPriceLabels", "bundleGroup" }, { "StoreMobile.packOwnedBanners", "packPage" },
             { "Store.packBuyButtons[1]", "packPage[0]" }, { "Store.packBuyButtons[3]", "packPage[1]" }, { "Store.packBuyButtons[5]", "packPage[2]" },
-            { "Store.packOwnedBanners", "packPage" },
+            { "Store.packOwnedBanners", "packPage" }, { "GameManager.P1Life", "P1LifeHats" },
+            { "EndScore.highScoreText", "highScore" }, { "EndScore.yourScoreText", "yourScore" }, { "EndScore.youStackedText", "youStacked" },
+            { "EndScore.unlockedText", "unlocked" }, { "EndScore.textField", "nameEntry" }, { "EndScore.firstScoreText", "FirstTime" },
+            { "EndScore.currentUnlockSprite", "currentUnlock" }, { "EndScore.progressBar", "currentUnlock" }, { "GameOver.youStackedText", "youStacked" },
+            { "GameOver.unlockedText", "unlocked" }, { "GameOver.currentUnlockSprite", "currentUnlock" }, { "GameOver.progressBar", "currentUnlock" },
+            { "GameOver.connectionMessage", "connectionLostPopup" },
         };
 
         /// <summary>Where a method's button sits inside its screen, by the field that names the part.</summary>
@@ -245,6 +268,7 @@ namespace Host
             { "BackFromScreenHat", "ScreenHat" }, { "CloseHatEarningMessage", "earningMessage" }, { "TitleScreen", "ScreenMode" },
             { "ControlsDone", "controlsPopup" }, { "Default", "controlsPopup" }, { "Keep", "resPopup" }, { "Revert", "resPopup" },
             { "Pack1", "bundleGroup" }, { "Pack2", "bundleGroup" }, { "Pack3", "bundleGroup" }, { "Remap", "controlsPopup" },
+            { "PauseGame", "pauseScreen" }, { "MainMenu", "pauseScreen" }, { "ConnectionDroppedOkay", "connectionLostPopup" },
         };
 
         /// <summary>Field types that the builder leaves alone: the assets' own internals.</summary>
@@ -256,7 +280,7 @@ namespace Host
         };
 
         readonly Dictionary<Type, Component> singles = new Dictionary<Type, Component>();
-        readonly List<Component> toWire = new List<Component>();
+        readonly List<Component> toWire = new List<Component>(), added = new List<Component>();
         Camera mainCamera, uiCamera;
         Gentlemen player1, player2;
 
@@ -280,7 +304,7 @@ namespace Host
             Single<GameManager>("GameManager", true, typeof(GrayscaleEffect));
             mainCamera = new GameObject("Main Camera", typeof(Camera)).GetComponent<Camera>();
             mainCamera.tag = "MainCamera";
-            mainCamera.orthographicSize = 384f;
+            mainCamera.orthographicSize = 540f;
             mainCamera.transform.position = new Vector3(0, 0, -100);
             uiCamera = new GameObject("UI Camera", typeof(Camera)).GetComponent<Camera>();
             uiCamera.orthographicSize = 384f;
@@ -311,6 +335,7 @@ namespace Host
             SettingsSF settings = (SettingsSF)singles[typeof(SettingsSF)];
             settings.attractModeDelay = 60f;
             Characters(settings);
+            Gameplay((GameManager)singles[typeof(GameManager)]);
             Shelves(settings);
             Place();
             Layout(singles.Values.Select(c => c.transform.root).Concat(new[] { title.quitPopup, title.ratePopup, title.leaderboardScreen }.Select(g => g.transform)).Distinct());
@@ -342,11 +367,7 @@ namespace Host
             (parts.gunn, parts.penny, parts.clements, parts.watson, parts.octodad, parts.rami) = (icons[2], icons[3], icons[4], icons[5], icons[6], icons[7]);
             (parts.king1, parts.king2, parts.king3, parts.king4, parts.king5) = (icons[8], icons[9], icons[10], icons[11], icons[12]);
             foreach (CharacterSelectSF picker in new[] { one, two })
-            {
                 for (int i = 0; i < 13; i++) picker.Names[i].GetComponent<SpriteText>().Text = ((eCharacter)i).ToString();
-                // The store text's copies are its shadows.
-                for (int i = 1; i < picker.storeText.Length; i++) picker.storeText[i].transform.parent = picker.storeText[0].transform;
-            }
             settings.localVersusButton = settings.versusModeButton.GetComponentsInChildren<SpriteText>(true)[0];
         }
 
@@ -365,7 +386,7 @@ namespace Host
 
         Gentlemen Player(string name, bool ai)
         {
-            GameObject go = new GameObject(name, typeof(SuperSprite), typeof(Rigidbody), typeof(BoxCollider));
+            GameObject go = new GameObject(name, typeof(SuperSprite), typeof(Rigidbody));
             go.SetActive(false);
             go.rigidbody.useGravity = false;
             Gentlemen g = go.AddComponent<Gentlemen>();
@@ -413,13 +434,21 @@ namespace Host
             foreach (var entry in ButtonMethods)
             {
                 Component owner = singles[entry.Key];
-                foreach (string method in entry.Value) Button(owner.transform, (MonoBehaviour)owner, method);
+                foreach (string method in entry.Value) Button(Place(owner.transform, method), (MonoBehaviour)owner, method);
             }
             foreach (var (screen, target, method) in CrossButtons)
             {
                 GameObject parent = (GameObject)typeof(Title).GetField(screen).GetValue(title);
-                Button(parent.transform, (MonoBehaviour)singles[target], method);
+                Button(Place(parent.transform, method), (MonoBehaviour)singles[target], method);
             }
+        }
+
+        /// <summary>The part of the screen where a method's button sits, if ButtonPlaces names one.</summary>
+        static Transform Place(Transform screen, string method)
+        {
+            MonoBehaviour owner = screen.GetComponent<MonoBehaviour>();
+            FieldInfo place = ButtonPlaces.TryGetValue(method.StartsWith("Remap") ? "Remap" : method, out string part) ? owner?.GetType().GetField(part) : null;
+            return place?.GetValue(owner) is GameObject holder ? holder.transform : screen;
         }
 
         /// <summary>A control that invokes the method on target, named after the method and labelled with it, which the ButtonManager navigates.</summary>
@@ -427,9 +456,6 @@ namespace Host
         {
             name = name ?? method;
             GameObject go = new GameObject(name);
-            MonoBehaviour screen = parent.GetComponent<MonoBehaviour>();
-            FieldInfo place = ButtonPlaces.TryGetValue(method.StartsWith("Remap") ? "Remap" : method, out string part) ? screen?.GetType().GetField(part) : null;
-            if (place != null && place.GetValue(screen) is GameObject holder) parent = holder.transform;
             go.transform.parent = parent;
             var button = (AutoSpriteControlBase)go.AddComponent(control ?? typeof(UIButton));
             ControllerButtons buttons = go.AddComponent<ControllerButtons>();
@@ -444,9 +470,15 @@ namespace Host
             return button;
         }
 
-        /// <summary>Moves each part that sits inside another into it.</summary>
+        /// <summary>Moves each part that sits inside another into it, and each text's shadows into it.</summary>
         void Place()
         {
+            foreach (var owner in toWire.Concat(added).OfType<MonoBehaviour>().Distinct())
+                foreach (string key in Shadowed.Where(k => k.StartsWith(owner.GetType().Name + ".")))
+                {
+                    var texts = (SpriteText[])owner.GetType().GetField(key.Split('.')[1]).GetValue(owner);
+                    for (int i = 1; i < texts.Length; i++) texts[i].transform.parent = texts[0].transform;
+                }
             foreach (var entry in Inside)
             {
                 string[] key = entry.Key.Split('.');
@@ -605,6 +637,7 @@ namespace Host
         {
             if ((typeof(SpriteRoot).IsAssignableFrom(type) || type == typeof(SpriteText)) && go.GetComponent<Renderer>() == null) go.AddComponent<MeshRenderer>();
             Component c = go.AddComponent(type);
+            added.Add(c);
             if (c is MonoBehaviour && !IsAsset(type)) Wire(c, go, depth + 1);
             return c;
         }

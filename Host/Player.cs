@@ -80,10 +80,17 @@ namespace Host
             ButtonManager buttons = ButtonManager.Instance;
             foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
             {
-                string[] texts = root.GetComponentsInChildren<SpriteText>().Where(t => t.Text != "" && (t.renderer == null || t.renderer.isVisible) && t.transform.parent?.GetComponent<SpriteText>()?.Text != t.Text)
+                string[] texts = root.GetComponentsInChildren<SpriteText>().Where(t => t.Text != "" && OnScreen(t) && t.transform.parent?.GetComponent<SpriteText>()?.Text != t.Text)
                     .Select(t => Mark(t, buttons, 1) + Mark(t, buttons, 2) + t.Text).ToArray();
                 if (texts.Length > 0) output.WriteLine(root.name + ": " + string.Join(" | ", texts).Replace("\n", " / "));
             }
+        }
+
+        /// <summary>Seen by the game camera, or inside the 1920 x 1080 screen that the menus are laid out on.</summary>
+        static bool OnScreen(SpriteText text)
+        {
+            Vector3 p = text.transform.position;
+            return text.renderer == null || text.renderer.isVisible || Mathf.Abs(p.x) <= 960f && Mathf.Abs(p.y) <= 540f;
         }
 
         static string Mark(SpriteText text, ButtonManager buttons, int player)

@@ -144,7 +144,7 @@ public class GameOver : MonoBehaviour
         }
         else if (!GameManager.bArcade)
         {
-            if (GameManager.Inst.gameMode == eGameMode.Versus && GameManager.Inst.P1Hats > GameManager.Inst.P2Hats)
+            if (GameManager.Inst.gameMode == eGameMode.Challenge && GameManager.Inst.P1Hats > GameManager.Inst.P2Hats)
             {
                 // Each level's challenge string holds one '0' or '1' per AI difficulty, in the
                 // order Easy, Medium, Hard, Cheater. The Substring calls need it to be at least
@@ -184,8 +184,8 @@ public class GameOver : MonoBehaviour
                         unlockedChallengeHat = HatCollection.Instance.FindHat(GameManager.Inst.level, 3);
                 }
 
-                // This saves after every Versus win by Player1, even when the string did not
-                // change.
+                // This saves after every win by Player1 against the computer, even when the
+                // string did not change.
                 GameManager.Inst.SaveSettings();
             }
 
@@ -468,10 +468,11 @@ public class GameOver : MonoBehaviour
     public void Rematch()
     {
         // The lobby rematch is used only when the settings and multiplayer manager instances both
-        // exist. Local Versus marks the player ready instead. Other local modes do nothing here.
+        // exist. A local Versus or Challenge game marks the player ready instead. Score mode
+        // does nothing here.
         if (SettingsSF.GetInstance() != null && SettingsSF.GetInstance().bFromMultiLobby && DrinkMultiplayerManager.GetInstance() != null)
             DrinkMultiplayerManager.GetInstance().Rematch();
-        else if (GameManager.Inst.gameMode == eGameMode.Versus)
+        else if (GameManager.Inst.gameMode == eGameMode.Versus || GameManager.Inst.gameMode == eGameMode.Challenge)
             GameManager.Inst.SetPlayerReady();
     }
 

@@ -47,11 +47,13 @@ public class AutoSpriteControlBase : AutoSpriteBase
     /// <summary>Where set, player 2's presses invoke the method on this script instead.</summary>
     public MonoBehaviour scriptWithMethodToInvoke2;
     public string methodToInvoke = "";
+    /// <summary>The control's label, shown or not.</summary>
     public string Text
     {
-        get { SpriteText t = GetComponentInChildren<SpriteText>(); return t != null ? t.Text : ""; }
-        set { SpriteText t = GetComponentInChildren<SpriteText>(); if (t != null) t.Text = value; }
+        get { SpriteText t = Label; return t != null ? t.Text : ""; }
+        set { SpriteText t = Label; if (t != null) t.Text = value; }
     }
+    SpriteText Label { get { SpriteText[] t = GetComponentsInChildren<SpriteText>(true); return t.Length > 0 ? t[0] : null; } }
 
     public virtual void OnInput(ref POINTER_INFO ptr)
     {
@@ -111,11 +113,7 @@ public class UISlider : AutoSpriteControlBase
     public float Value { get { return value; } set { this.value = Mathf.Clamp01(value); } }
 }
 
-public class UITextField : AutoSpriteControlBase
-{
-    public string text = "";
-    public new string Text { get { return text; } set { text = value; } }
-}
+public class UITextField : AutoSpriteControlBase { }
 
 public class UIManager : MonoBehaviour
 {

@@ -16,7 +16,9 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        /// <summary>Never below 0.0001 s, as in Unity, so a slowed clock still takes few steps a frame.</summary>
+        public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = Math.Max(0.0001f, value); } }
+        static float fixedStep = 0.02f;
         public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float seconds)

@@ -102,7 +102,7 @@ public class LeaderboardTests
         GameManager.Inst.title.LeaderboardScreen();
         player.Frame();
         player.Show();
-        Assert.Contains("leaderboardScreen: P80 | P50 | P30 | 80 | 50 | 30 | P1>TitleScreen", shown.ToString());
+        Assert.Contains("leaderboardScreen: P80 | P50 | P30 | 80 | 50 | 30 | TitleScreen", shown.ToString());
 
         Leaderboards.ClearHighScores();
         Assert.False(PlayerPrefs.HasKey("HighScoresSimple0"));
