@@ -37,6 +37,9 @@ namespace Host
             { "StoreMobile.ownedBanners", 3 }, { "StoreMobile.packs", 3 }, { "Store.packBuyButtons", 6 }, { "Store.packPage", 3 },
             { "Store.packOwnedBanners", 3 }, { "Store.ownedBanners", 3 }, { "Store.packs", 3 }, { "GameManager.P1ScoreText", 5 },
             { "GameManager.P2ScoreText", 5 }, { "GameManager.HighScoreText", 5 }, { "GameManager.Timer", 5 }, { "GameManager.envLevels", 5 },
+            { "Settings.modes", 2 }, { "Settings.levels", 6 }, { "Settings.hats", 60 }, { "Settings.multiDisableButtons", 6 }, { "Settings.multiObjects", 6 },
+            { "Settings.levelStoreText", 6 }, { "CharacterSelect.Characters", 13 }, { "CharacterSelect.Names", 13 }, { "CharacterSelect.storeText", 5 },
+            { "CharacterSelect.selectSounds", 13 }, { "CharacterSelectSF.selectSounds", 14 },
         };
 
         /// <summary>Text arrays whose first text is the one read; the others are its shadows, inside it.</summary>
@@ -84,7 +87,8 @@ namespace Host
             { "GameManager.pauseButton", (typeof(GameManager), "PauseGame") }, { "EndScore.retryButton", (typeof(EndScore), "Retry") },
             { "EndScore.leaderboardsButton", (typeof(EndScore), "LeaderboardScreen") }, { "EndScore.mainMenuButton", (typeof(EndScore), "MainMenu") },
             { "EndScore.facebookButton", (typeof(EndScore), "Facebook") }, { "GameOver.backButton", (typeof(GameOver), "Quit") },
-            { "GameOver.rematchButton", (typeof(GameOver), "Rematch") },
+            { "GameOver.rematchButton", (typeof(GameOver), "Rematch") }, { "Settings.tutorialButton", (typeof(Settings), "Tutorial") },
+            { "Settings.readyButton", (typeof(Settings), "Ready") },
         };
 
         /// <summary>Fields that name the same object as another component's field.</summary>
@@ -162,6 +166,7 @@ namespace Host
             { typeof(SettingsSF), new[] { "ArcadeModeScore", "ArcadeModeChallenge", "BackFromScreenLevel", "BackFromScreenHat", "CloseHatEarningMessage" } },
             { typeof(EndScore), new[] { "Tweet" } },
             { typeof(GameManager), new[] { "PauseGame", "MainMenu" } },
+            { typeof(Settings), new[] { "ModeRight", "LevelRight", "HatRight" } },
             { typeof(GameOver), new[] { "ConnectionDroppedOkay" } },
             { typeof(MoreGames), new[] { "BringUpOrganTrail" } },
             { typeof(MultiplayerSelect), new[] { "ConnectionAttemptRejected", "Reject", "Accept", "ClosePrompt", "Join1", "Join2", "Join3", "Join4", "Join5", "Offline" } },
@@ -198,7 +203,8 @@ namespace Host
             { "pointer2", (null, new[] { typeof(PackedSprite) }) }, { "pauseButton", (new[] { typeof(BoxCollider) }, null) },
             { "Names", (new[] { typeof(SpriteText) }, null) }, { "Characters", (new[] { typeof(SuperSprite) }, null) },
             { "opponentChoice3", (new[] { typeof(SpriteText) }, null) }, { "progress", (new[] { typeof(MyProgressBar) }, null) },
-            { "currentUnlockSprite", (new[] { typeof(PackedSprite) }, new[] { typeof(SpriteText) }) },
+            { "currentUnlockSprite", (new[] { typeof(PackedSprite) }, new[] { typeof(SpriteText) }) }, { "arrow1", (new[] { typeof(TweenPoint) }, null) },
+            { "arrow2", (new[] { typeof(TweenPoint) }, null) },
         };
 
         /// <summary>Objects (or array fields) that the code shows when their time comes: they start hidden.</summary>
@@ -324,6 +330,10 @@ namespace Host
                 string field = part.Key.Split('.')[1];
                 typeof(Title).GetField(field).SetValue(title, Single(part.Value, field, false).gameObject);
             }
+            // The older setup screen shares the tutorial screen; only its Tutorial button starts the tutorial.
+            Component older = title.tutorial.AddComponent<Settings>();
+            singles[typeof(Settings)] = older;
+            toWire.Add(older);
             foreach (string popup in new[] { "quitPopup", "ratePopup", "attract", "leaderboardScreen" })
                 typeof(Title).GetField(popup).SetValue(title, Hidden(popup));
             // The tables live on an object that is always there; their texts are on the leaderboard screen.
@@ -446,9 +456,9 @@ namespace Host
         /// <summary>The part of the screen where a method's button sits, if ButtonPlaces names one.</summary>
         static Transform Place(Transform screen, string method)
         {
-            MonoBehaviour owner = screen.GetComponent<MonoBehaviour>();
-            FieldInfo place = ButtonPlaces.TryGetValue(method.StartsWith("Remap") ? "Remap" : method, out string part) ? owner?.GetType().GetField(part) : null;
-            return place?.GetValue(owner) is GameObject holder ? holder.transform : screen;
+            if (!ButtonPlaces.TryGetValue(method.StartsWith("Remap") ? "Remap" : method, out string part)) return screen;
+            MonoBehaviour owner = screen.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().GetField(part) != null);
+            return owner?.GetType().GetField(part).GetValue(owner) is GameObject holder ? holder.transform : screen;
         }
 
         /// <summary>A control that invokes the method on target, named after the method and labelled with it, which the ButtonManager navigates.</summary>
@@ -566,17 +576,28 @@ namespace Host
                     for (int i = 0; i < size; i++) items.SetValue(Make(t.GetElementType(), f.Name + i, owner, depth, key + "[" + i + "]"), i);
                     f.SetValue(target, items);
                 }
-                else if ((t == typeof(Material) || t == typeof(Texture) || t == typeof(AudioClip)) && value == null)
+                else if (IsArt(t) && value == null) f.SetValue(target, Art(t, f.Name));
+                else if (t.IsArray && IsArt(t.GetElementType()) && ((Array)value).Length == 0)
                 {
-                    var asset = (UnityEngine.Object)Activator.CreateInstance(t);
-                    asset.name = f.Name;
-                    f.SetValue(target, asset);
+                    Array items = Array.CreateInstance(t.GetElementType(), Sizes.TryGetValue(key, out int n) ? n : DefaultSize);
+                    for (int i = 0; i < items.Length; i++) items.SetValue(Art(t.GetElementType(), f.Name + i), i);
+                    f.SetValue(target, items);
                 }
                 else if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) && value as UnityEngine.Object == null)
                     f.SetValue(target, Make(t, f.Name, owner, depth, key));
                 else if (value != null && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsArray && !(value is IList) && t != typeof(HatInfo))
                     Wire(value, owner, depth + 1);
             }
+        }
+
+        static bool IsArt(Type t) { return t == typeof(Material) || t == typeof(Texture) || t == typeof(AudioClip); }
+
+        /// <summary>A blank placeholder of an art asset.</summary>
+        static UnityEngine.Object Art(Type t, string name)
+        {
+            var asset = (UnityEngine.Object)Activator.CreateInstance(t);
+            asset.name = name;
+            return asset;
         }
 
         object Make(Type type, string name, GameObject owner, int depth, string key = "")

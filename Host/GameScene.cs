@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -52,7 +53,42 @@ namespace Host
             plus.text[0].transform.parent = scores.scorePlusPrefab.transform;
             ((CameraManager)singles[typeof(CameraManager)]).zoomSpeed = 0.1f;
             Instructions(gm.instructions);
+            ((TutorialManager)singles[typeof(TutorialManager)]).tutorialGroup = TutorialGroups();
             gm.cutout.time = 1f;
+        }
+
+        /// <summary>
+        /// The tutorial's steps: the fancy one from state 1, the simple one from state 30, each a
+        /// text and the seconds before it moves on by itself (0: only what the player does moves it).
+        /// </summary>
+        static readonly (int state, string text, float time)[] TutorialSteps =
+        {
+            (1, "Welcome to the bar, gentleman.", 0f), (2, "A and D walk you left and right.", 4f),
+            (3, "Walk onto the beer to stack a hat.", 6f), (4, "Each beer puts another hat on your head.", 3f),
+            (5, "The bartender serves more beer. Get it!", 8f), (6, "Rude gentlemen will throw things at your hats.", 3f),
+            (7, "Watch for the one shouting at you.", 3f), (8, "He is about to throw a bottle.", 3f),
+            (9, "Jump the hat it would hit, and let it fly by.", 4f), (10, "SPACE jumps your hat.", 4f),
+            (11, "Another one is coming.", 3f), (12, "Here it comes.", 3f), (13, "Jump now!", 3f),
+            (14, "W and S choose which hat jumps.", 4f), (15, "Stack as many hats as you can. Good luck!", 4f),
+            (30, "SPACE jumps your hat.", 4f), (31, "A carriage brings luggage, and a hat on top.", 4f),
+            (32, "Jump your top hat into the hat on the luggage.", 4f), (33, "Jump!", 3f), (34, "Well caught.", 3f),
+            (35, "Catch a hat from each carriage.", 8f), (36, "Watch out for birds.", 3f), (37, "A bird!", 3f),
+            (38, "Jump your hat over it.", 4f), (39, "Another bird.", 3f), (40, "Here it comes.", 3f), (41, "Jump!", 3f),
+            (42, "W and S choose which hat jumps.", 4f), (43, "Stack as many hats as you can. Good luck!", 4f),
+        };
+
+        /// <summary>Where the code reaches a step's group by its place: state 3 at [1], 13 at [8], 9 at [9], 32 at [14], 41 at [20].</summary>
+        static TutorialGroup[] TutorialGroups()
+        {
+            var fixedPlaces = new Dictionary<int, int> { { 1, 3 }, { 8, 13 }, { 9, 9 }, { 14, 32 }, { 20, 41 } };
+            var rest = new Queue<int>(TutorialSteps.Select(t => t.state).Where(st => !fixedPlaces.ContainsValue(st)));
+            return Enumerable.Range(0, TutorialSteps.Length).Select(i =>
+            {
+                int state = fixedPlaces.TryGetValue(i, out int st) ? st : rest.Dequeue();
+                var step = TutorialSteps.First(t => t.state == state);
+                return new TutorialGroup { stateNum = step.state, tutorialText = step.text, time = step.time, textPosition = new Vector3(0f, 300f, -20f),
+                    arrows = fixedPlaces.ContainsKey(i) ? 1 : 0, arrow1Direction = TweenPoint.eDirection.Bottom, arrow1Offset = new Vector3(0f, 80f, -10f) };
+            }).ToArray();
         }
 
         /// <summary>

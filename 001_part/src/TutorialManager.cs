@@ -59,6 +59,7 @@ public class TutorialManager : MonoBehaviour
 	
 	
 	private float transitionTime = -1;
+	private bool bPausedGame;
 
 	public void Reset()
 	{
@@ -89,6 +90,11 @@ public class TutorialManager : MonoBehaviour
 	
 	void Update()
 	{
+		// A group's time runs in real time, so a paused group moves on too.
+		if (transitionTime > 0 && Time.realtimeSinceStartup > transitionTime)
+		{
+			Step();
+		}
 		// Shows the beer hint once per reset, fancyGotBeerDelay seconds after a fancy level
 		// starts.
 		if (GameManager.Inst.bGame && GameManager.Inst.bFancyLevel && 
@@ -113,8 +119,71 @@ public class TutorialManager : MonoBehaviour
 		SetState(tutorialState);
 	}
 	
+	/// <summary>
+	/// Sets the state and applies the scene's group for it: its text at its position, its arrows
+	/// on their parents, its pause, and its time before the next step. A state with no group ends
+	/// the tutorial, back to state 0.
+	/// </summary>
 	static public void SetState(int num)
-	{	
+	{
+		tutorialState = num;
+		if (_inst != null)
+		{
+			_inst.ApplyGroup();
+		}
+	}
+
+	void ApplyGroup()
+	{
+		TutorialGroup group = null;
+		foreach (TutorialGroup g in tutorialGroup)
+		{
+			if (g.stateNum == tutorialState && tutorialState != 0)
+			{
+				group = g;
+			}
+		}
+		transitionTime = -1;
+		if (bPausedGame)
+		{
+			bPausedGame = false;
+			Time.timeScale = 1;
+			Time.fixedDeltaTime = 0.02f;
+		}
+		PlaceArrow(arrow1, group != null && group.arrows > 0 ? group.arrow1Parent : null, group == null ? Vector3.zero : group.arrow1Offset, group == null ? TweenPoint.eDirection.Top : group.arrow1Direction);
+		PlaceArrow(arrow2, group != null && group.arrows > 1 ? group.arrow2Parent : null, group == null ? Vector3.zero : group.arrow2Offset, group == null ? TweenPoint.eDirection.Top : group.arrow2Direction);
+		if (group == null)
+		{
+			tutorialState = 0;
+			tutorialObject.SetActive(false);
+			HideText();
+			return;
+		}
+		tutorialObject.SetActive(true);
+		DisplayText(group.tutorialText);
+		text.transform.localPosition = group.textPosition;
+		if (group.pause)
+		{
+			bPausedGame = true;
+			Time.timeScale = 0;
+			Time.fixedDeltaTime = 0;
+		}
+		if (group.time > 0)
+		{
+			transitionTime = Time.realtimeSinceStartup + group.time;
+		}
+	}
+
+	/// <summary>An arrow sits on its parent at the offset, pointing its way; with no parent it is hidden.</summary>
+	void PlaceArrow(GameObject arrow, GameObject parent, Vector3 offset, TweenPoint.eDirection direction)
+	{
+		arrow.transform.parent = parent != null ? parent.transform : tutorialObject.transform;
+		arrow.SetActive(parent != null);
+		arrow.transform.localPosition = offset;
+		if (parent != null && arrow.GetComponent<TweenPoint>() != null)
+		{
+			arrow.GetComponent<TweenPoint>().ChangePositionAndDirection(offset, direction);
+		}
 	}
 	
 	public void AttachArrow(GameObject go, TweenPoint.eDirection dir)
