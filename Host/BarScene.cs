@@ -118,14 +118,16 @@ namespace Host
             { "Instructions.KeyboardDash", "W S: choose a hat, SPACE: jump it, SHIFT: dash" }, { "Instructions.KeyboardMoveP1", "P1 A D: move" },
             { "Instructions.KeyboardDashP1", "P1 W S: choose a hat, SPACE: jump it" }, { "Instructions.KeyboardMoveP2", "P2 J L: move" },
             { "Instructions.KeyboardDashP2", "P2 I K: choose a hat, RIGHT SHIFT: jump it" }, { "Instructions.ControllerMove", "Stick: move" },
-            { "Instructions.ControllerDash", "Up Down: choose a hat, A: jump it" },
+            { "Instructions.ControllerDash", "Up Down: choose a hat, A: jump it" }, { "Instructions.ControllerMoveP1", "P1 stick: move" },
+            { "Instructions.ControllerDashP1", "P1 up down: choose a hat, A: jump it" }, { "Instructions.ControllerMoveP2", "P2 stick: move" },
+            { "Instructions.ControllerDashP2", "P2 up down: choose a hat, A: jump it" },
         };
 
         /// <summary>The button that takes the focus when its screen part opens, by method.</summary>
         static readonly HashSet<string> FirstButtons = new HashSet<string>
         {
             "Settings", "ModeScore", "DifficultyBronze", "ArcadeModeScore", "Level1", "Level4", "Ready3", "MoveDrag", "ControlsDone", "Keep", "CloseQuit",
-            "Rate", "CloseHatEarningMessage", "Gents", "Pack1", "Retry",
+            "Rate", "CloseHatEarningMessage", "Gents", "Pack1", "Retry", "Rematch", "PauseGame",
         };
         /// <summary>Buttons that Start (Return) and Shift (LeftShift) press, by method.</summary>
         static readonly HashSet<string> StartButtons = new HashSet<string> { "Ready1", "Ready3", "Keep", "ControlsDone", "Retry" };

@@ -9,7 +9,10 @@ static class Fresh
     {
         string prefs = Path.Combine(Path.GetTempPath(), "game-prefs-" + Guid.NewGuid() + ".json");
         Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
-        GameManager.bArcade = false; // as a new process starts
+        // The statics a new process starts with.
+        GameManager.bArcade = false;
+        Settings.bTutorial = false;
+        typeof(InputManager).GetField("Inst", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, null);
         Engine.Reset();
         return prefs;
     }
