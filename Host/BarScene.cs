@@ -37,7 +37,7 @@ namespace Host
             { "StoreMobile.ownedBanners", 3 }, { "StoreMobile.packs", 3 }, { "Store.packBuyButtons", 6 }, { "Store.packPage", 3 },
             { "Store.packOwnedBanners", 3 }, { "Store.ownedBanners", 3 }, { "Store.packs", 3 }, { "GameManager.P1ScoreText", 5 },
             { "GameManager.P2ScoreText", 5 }, { "GameManager.HighScoreText", 5 }, { "GameManager.Timer", 5 }, { "GameManager.envLevels", 5 },
-            { "Settings.modes", 2 }, { "Settings.levels", 6 }, { "Settings.hats", 60 }, { "Settings.multiDisableButtons", 6 }, { "Settings.multiObjects", 6 },
+            { "MultiplayerSelect.buttons", 10 }, { "MultiplayerSelect.promptButtons", 3 }, { "Settings.modes", 2 }, { "Settings.levels", 6 }, { "Settings.hats", 60 }, { "Settings.multiDisableButtons", 6 }, { "Settings.multiObjects", 6 },
             { "Settings.levelStoreText", 6 }, { "CharacterSelect.Characters", 13 }, { "CharacterSelect.Names", 13 }, { "CharacterSelect.storeText", 5 },
             { "CharacterSelect.selectSounds", 13 }, { "CharacterSelectSF.selectSounds", 14 },
         };
@@ -53,7 +53,7 @@ namespace Host
         static readonly HashSet<string> Empty = new HashSet<string>
         {
             "ButtonManager.startButton", "ButtonManager.backButton", "ButtonManager.startButton2", "ButtonManager.backButton2",
-            "ButtonManager.popupStartButton", "ButtonManager.popupBackButton", "GameManager.MultiplayerManagerPrefab",
+            "ButtonManager.popupStartButton", "ButtonManager.popupBackButton",
             "ButtonManager.currentButton", "ButtonManager.currentButton2", "GameManager.LastBubble", "Gentlemen.lastHatJumped",
             "HatSelector.lastHat", "Title.currentScreen", "Title.previousScreen",
             "UIButton.scriptWithMethodToInvoke", "ControllerButtons.Left", "ControllerButtons.Right", "ControllerButtons.Up", "ControllerButtons.Down",
@@ -105,6 +105,7 @@ namespace Host
             { "StoreMobile.levelsBuyButtons", new[] { "BuyCannonLevel", "BuyPicnicLevel" } },
             { "StoreMobile.packBuyButtons", new[] { "BuyPack1", "BuyPack1", "BuyPack2", "BuyPack2", "BuyPack3", "BuyPack3" } },
             { "Store.packBuyButtons", new[] { "BuyPack1", "BuyPack1", "BuyPack2", "BuyPack2", "BuyPack3", "BuyPack3" } },
+            { "MultiplayerSelect.promptButtons", new[] { "Accept", "Reject", "ClosePrompt" } },
         };
 
         /// <summary>Texts that the scene gives a field's object, where the code does not write them.</summary>
@@ -155,6 +156,7 @@ namespace Host
             ("maxRate", typeof(Title), "RatePrompt"),
             ("credits", typeof(Title), "TitleScreen"), ("moreGames", typeof(Title), "TitleScreen"), ("leaderboardScreen", typeof(Title), "TitleScreen"),
             ("storeMobile", typeof(Title), "BackFromStore"), ("store", typeof(Title), "BackFromStore"), ("settings", typeof(Title), "TitleScreen"),
+            ("multiplayerLobby", typeof(Title), "TitleScreen"),
         };
 
         /// <summary>Methods that only a button invokes, by the component that has them.</summary>
@@ -171,7 +173,7 @@ namespace Host
             { typeof(Settings), new[] { "ModeRight", "LevelRight", "HatRight" } },
             { typeof(GameOver), new[] { "ConnectionDroppedOkay" } },
             { typeof(MoreGames), new[] { "BringUpOrganTrail" } },
-            { typeof(MultiplayerSelect), new[] { "ConnectionAttemptRejected", "Reject", "Accept", "ClosePrompt", "Join1", "Join2", "Join3", "Join4", "Join5", "Offline" } },
+            { typeof(MultiplayerSelect), new[] { "Join1", "Join2", "Join3", "Join4", "Join5", "Offline" } },
             { typeof(Store), new[] { "Pack1", "Pack2", "Pack3", "Back" } },
             { typeof(StoreMobile), new[] { "Pack1", "Pack2", "Pack3", "Back" } },
         };
@@ -266,7 +268,8 @@ namespace Host
             { "EndScore.unlockedText", "unlocked" }, { "EndScore.textField", "nameEntry" }, { "EndScore.firstScoreText", "FirstTime" },
             { "EndScore.currentUnlockSprite", "currentUnlock" }, { "EndScore.progressBar", "currentUnlock" }, { "GameOver.youStackedText", "youStacked" },
             { "GameOver.unlockedText", "unlocked" }, { "GameOver.currentUnlockSprite", "currentUnlock" }, { "GameOver.progressBar", "currentUnlock" },
-            { "GameOver.connectionMessage", "connectionLostPopup" },
+            { "GameOver.connectionMessage", "connectionLostPopup" }, { "MultiplayerSelect.promptButtons", "prompt" },
+            { "MultiplayerSelect.promptMessage", "prompt" }, { "MultiplayerSelect.promptBox", "prompt" },
         };
 
         /// <summary>Where a method's button sits inside its screen, by the field that names the part.</summary>
@@ -349,6 +352,7 @@ namespace Host
             Characters(settings);
             Gameplay((GameManager)singles[typeof(GameManager)]);
             Shelves(settings);
+            Lobby((MultiplayerSelect)singles[typeof(MultiplayerSelect)]);
             Place();
             Layout(singles.Values.Select(c => c.transform.root).Concat(new[] { title.quitPopup, title.ratePopup, title.leaderboardScreen }.Select(g => g.transform)).Distinct());
         }
@@ -406,6 +410,22 @@ namespace Host
             if (ai) go.AddComponent<AI>();
             toWire.Add(g);
             return g;
+        }
+
+        /// <summary>
+        /// The lobby's five tables, each a Join button with its two seats, where a peer's name shows;
+        /// and the match's manager, which the server creates over the network.
+        /// </summary>
+        void Lobby(MultiplayerSelect lobby)
+        {
+            for (int i = 0; i < lobby.buttons.Length; i++)
+            {
+                lobby.buttons[i].transform.parent = lobby.transform.Find("Join" + (i / 2 + 1));
+                Label(lobby.buttons[i].gameObject, "");
+            }
+            GameObject manager = Engine.Prefab(new GameObject("MultiplayerManager", typeof(NetworkView)));
+            manager.AddComponent<DrinkMultiplayerManager>();
+            ((GameManager)singles[typeof(GameManager)]).MultiplayerManagerPrefab = manager;
         }
 
         /// <summary>Each hat shelf holds 20 hat buttons, Hat0 to Hat59 in eHat order.</summary>

@@ -17,7 +17,7 @@ namespace Host
         void Gameplay(GameManager gm)
         {
             Physics.gravity = new Vector3(0f, -1500f, 0f);
-            gm.gameSeconds = 60f;
+            gm.gameSeconds = 30f;
             gm.beerSpawnDelay = 3f;
             gm.simpleHatSpawnDelay = 6f;
             gm.difficulty = new GameManager.Difficulty

@@ -2505,9 +2505,9 @@ public class GameManager : MonoBehaviour {
 	{
 		bIsLocalTheDecider = bShouldDecideThings;
 
-		if( Inst.title.settings.GetComponent<Settings>() != null )
+		if( Inst.title.settings.GetComponent<SettingsSF>() != null )
 		{
-			Inst.title.settings.GetComponent<Settings>().SetIsDecider();
+			Inst.title.settings.GetComponent<SettingsSF>().SetIsDecider();
 		}
 	}
 

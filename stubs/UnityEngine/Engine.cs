@@ -36,6 +36,7 @@ namespace UnityEngine
 
         /// <summary>Marks a GameObject as an asset (a prefab): it never runs and is only cloned.</summary>
         public static GameObject Prefab(GameObject go) { go.isAsset = true; return go; }
+        internal static GameObject Asset(string name) { return objects.FirstOrDefault(o => o.isAsset && !o.destroyed && o.name == name && o.transform.parent == null); }
 
         /// <summary>Forgets every object, clock, key and timer, and reads PlayerPrefs from its file again.</summary>
         public static void Reset()
@@ -47,6 +48,7 @@ namespace UnityEngine
             Coroutines.Clear();
             Time.Reset();
             Input.Reset();
+            Network.Reset();
             Random.seed = 0;
             PlayerPrefs.Reload();
         }
@@ -192,6 +194,7 @@ namespace UnityEngine
         {
             Time.Advance(FrameSeconds);
             Input.NextFrame();
+            Network.Pump();
             StartPending();
             if (Time.fixedDeltaTime > 0)
             {

@@ -123,7 +123,8 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
+        /// <summary>The first view not already on its way out.</summary>
+        public NetworkView networkView { get { return components.OfType<NetworkView>().FirstOrDefault(v => !v.destroyed && !v.pendingDestroy); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
     }
 

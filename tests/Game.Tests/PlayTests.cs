@@ -106,7 +106,7 @@ public class PlayTests : HostTest
     {
         Start("ModeChallenge", "Level4", "DifficultyBronze");
         Assert.True(Game.Player2.bAI);
-        Assert.Matches("^0:5[89]$", Game.Timer[0].Text);
+        Assert.Matches("^0:2[89]$", Game.Timer[0].Text);
         DrinkUntil(() => Game.Timer[0].GetComponent<iTween>() != null, 4000);
         Assert.Matches("0:(10|09)", Game.Timer[0].Text);
         DrinkUntil(() => !Game.bGame, 1000);
