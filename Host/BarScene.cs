@@ -221,7 +221,8 @@ namespace Host
             "prompt", "readyAI", "readyButton1", "readyButton3", "readyScreenButton", "rematchButton", "resPopup", "restoreButton",
             "selectedSign", "selectedStar", "storeButton", "storeButton1", "storeButton2", "storeButton3", "textWaiting", "ultraButton",
             "unlocked", "youStacked", "yourScore", "gentsOwnedBanners", "hatsOwnedBanners", "levelsOwnedBanners", "packOwnedBanners",
-            "ownedBanners", "packPage", "levelStoreText", "retryButton", "leaderboardsButton", "mainMenuButton", "Controls",
+            "ownedBanners", "packPage", "levelStoreText", "retryButton", "leaderboardsButton", "mainMenuButton", "Controls", "KeyboardMove",
+            "ArcadeMove", "ControllerMove",
         };
 
         /// <summary>Parts that sit inside another part of their screen: field (or field[i]) → the field that holds it (an array holds element by element).</summary>
