@@ -311,17 +311,19 @@ public class ButtonManager : MonoBehaviour
 		if(button.bPopupButton) {
 			popupButtons.Remove(button.GetComponent<AutoSpriteControlBase>());
 		}
-		if(button.bStartButton) {
+		// Only the binding that this button holds is dropped: another screen's button may have
+		// taken it when that screen opened before this one closed.
+		if(button.bStartButton && startButton == button) {
 			startButton = null;
 		}
-		if(button.bBackButton) {
+		if(button.bBackButton && backButton == button) {
 			backButton = null;
 		}
 		if(button.bP2Button) {
-			if(button.bStartButton) {
+			if(button.bStartButton && startButton2 == button) {
 				startButton2 = null;
 			}
-			if(button.bBackButton) {
+			if(button.bBackButton && backButton2 == button) {
 				backButton2 = null;
 			}
 		}

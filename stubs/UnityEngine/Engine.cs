@@ -38,7 +38,7 @@ namespace UnityEngine
         public static GameObject Prefab(GameObject go) { go.isAsset = true; return go; }
         internal static GameObject Asset(string name) { return objects.FirstOrDefault(o => o.isAsset && !o.destroyed && o.name == name && o.transform.parent == null); }
 
-        /// <summary>Forgets every object, clock, key and timer, and reads PlayerPrefs from its file again.</summary>
+        /// <summary>Forgets every object, clock, key, timer, connection and screen size, and reads PlayerPrefs from its file again.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects.ToList()) Release(go);
@@ -49,6 +49,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Network.Reset();
+            Screen.Reset();
             Random.seed = 0;
             PlayerPrefs.Reload();
         }

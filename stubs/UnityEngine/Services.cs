@@ -197,6 +197,7 @@ namespace UnityEngine
         public static Resolution currentResolution { get { return R(width, height); } }
         static Resolution R(int w, int h) { return new Resolution { width = w, height = h, refreshRate = 60 }; }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        internal static void Reset() { SetResolution(1280, 720, false); }
     }
 
     public static class SystemInfo

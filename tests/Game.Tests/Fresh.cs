@@ -5,14 +5,19 @@ using UnityEngine;
 /// <summary>Starts each test on a clean engine with its own prefs file.</summary>
 static class Fresh
 {
+    /// <summary>The game's static fields as a new process has them, taken before any test runs the game.</summary>
+    static readonly List<(System.Reflection.FieldInfo field, object value)> statics = typeof(GameManager).Assembly.GetTypes()
+        .Where(t => !t.ContainsGenericParameters)
+        .SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly && !f.Name.StartsWith("<>"))
+        .Select(f => (f, f.GetValue(null))).ToList();
+
     public static string Start()
     {
         string prefs = Path.Combine(Path.GetTempPath(), "game-prefs-" + Guid.NewGuid() + ".json");
         Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
-        // The statics a new process starts with.
-        GameManager.bArcade = false;
-        Settings.bTutorial = false;
-        typeof(InputManager).GetField("Inst", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, null);
+        foreach (var (field, value) in statics)
+            field.SetValue(null, value is System.Collections.ICollection && !value.GetType().IsArray ? Activator.CreateInstance(value.GetType()) : value);
         Engine.Reset();
         return prefs;
     }

@@ -100,6 +100,13 @@ public class MenuTests : HostTest
     }
 
     [Fact]
+    public void BackKeyStillWorksOnAScreenComeBackTo()
+    {
+        Run("click Settings", "wait 3", "click ModeScore", "wait 70", "click BackFromScreenCharacter", "wait 3", "tap W", "tap LeftShift", "wait 3");
+        Assert.Same(Title.gameObject, Title.currentScreen);
+    }
+
+    [Fact]
     public void ReturnPressesTheStartButtonAndAClickGoesBackToTheMouse()
     {
         Run("click SettingsHat", "wait 90");
