@@ -111,8 +111,9 @@ public class MultiplayerSelect : MonoBehaviour {
 				DrinkMultiplayerManager.JoinGame(Client);
 			}
 
-			if (SettingsSF.GetInstance() != null)
-				SettingsSF.GetInstance().bFromMultiLobby = true;
+			// Set on the screen's own component, which is there before the screen first wakes, so
+			// that opening it shows the match's character screen.
+			title.settings.GetComponent<SettingsSF>().bFromMultiLobby = true;
 	
 			title.Settings();
 			if (SettingsSF.GetInstance() != null)

@@ -77,7 +77,8 @@ public class LanTests : IDisposable
     [Fact]
     public void TwoHostsMeetInTheLobbyAndPlayAMatch()
     {
-        foreach (Host h in new[] { alice, bob }) h.Type("click Settings", "click ModeVersus");
+        alice.Type("click Settings", "click ModeVersus");
+        bob.Type("click Multi");
         Challenge(alice, bob);
         bob.Await("Alice has challenged your honor.");
         bob.Type("click Reject");
