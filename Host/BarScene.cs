@@ -517,20 +517,22 @@ namespace Host
                 string[] key = entry.Key.Split('.');
                 Component owner = Owner(key[0]);
                 object value = owner.GetType().GetField(key[1].Split('[')[0]).GetValue(owner);
-                int only = key[1].Contains("[") ? int.Parse(key[1].Split('[')[1].TrimEnd(']')) : -1;
-                object[] parts = value is Array array ? array.Cast<object>().ToArray() : new[] { value };
-                for (int i = 0; i < parts.Length; i++)
-                    if (only < 0 || only == i) Of(parts[i]).parent = Of(Element(owner, entry.Value, i));
+                int only = Index(key[1]);
+                for (int i = 0; i < (value is Array array ? array.Length : 1); i++)
+                    if (only < 0 || only == i) Of(Element(owner, key[1], i)).parent = Of(Element(owner, entry.Value, i));
             }
         }
 
         Component Owner(string typeName) { return singles.Values.First(c => c.GetType().Name == typeName); }
 
+        /// <summary>The element that a field spec names (field[i]), or -1 for the whole field.</summary>
+        static int Index(string spec) { return spec.Contains("[") ? int.Parse(spec.Split('[')[1].TrimEnd(']')) : -1; }
+
+        /// <summary>The field's value, or its element i (the spec's own index, where it names one).</summary>
         static object Element(Component owner, string spec, int i)
         {
             object value = owner.GetType().GetField(spec.Split('[')[0]).GetValue(owner);
-            if (spec.Contains("[")) i = int.Parse(spec.Split('[')[1].TrimEnd(']'));
-            return value is Array array ? array.GetValue(i) : value;
+            return value is Array array ? array.GetValue(Index(spec) >= 0 ? Index(spec) : i) : value;
         }
 
         static Transform Of(object part) { return part is GameObject go ? go.transform : ((Component)part).transform; }
@@ -630,12 +632,12 @@ namespace Host
             if (singles.TryGetValue(type, out Component single)) return single;
             if (SameAs.TryGetValue(key, out var same)) return same.owner.GetField(same.field).GetValue(singles[same.owner]);
             if (type == typeof(GameObject) && Parts.ContainsKey(key)) return singles[Parts[key]].gameObject;
-            string field = key.Split('[')[0], element = key.Contains("[") ? key.Split('[')[1].TrimEnd(']') : "";
+            string field = key.Split('[')[0];
             GameObject go;
             bool button = FieldButtons.TryGetValue(key, out var made);
             if (!button && ElementButtons.TryGetValue(field, out string[] methods))
             {
-                made = (Owner(field.Split('.')[0]).GetType(), methods[int.Parse(element)]);
+                made = (Owner(field.Split('.')[0]).GetType(), methods[Index(key)]);
                 button = true;
             }
             if (button)

@@ -21,8 +21,15 @@ public class PlayTests : HostTest
         for (int i = 0; i < frames / 10 && !done(); i++)
         {
             Run("wait 10");
-            if (Game.beer.activeSelf) Run(Game.beer.transform.position.x < Game.Player1.transform.position.x ? "press A" : "press D", "wait 6", "release A", "release D");
+            StepToBeer(Game.Player1, "A", "D");
         }
+    }
+
+    /// <summary>If the beer is out, the player takes a few steps towards it with his left and right keys.</summary>
+    void StepToBeer(Gentlemen player, string left, string right)
+    {
+        if (Game.beer.activeSelf)
+            Run("press " + (Game.beer.transform.position.x < player.transform.position.x ? left : right), "wait 6", "release " + left, "release " + right);
     }
 
     /// <summary>Jumps player 1's top hat whenever a hat to catch comes over it.</summary>
@@ -135,7 +142,7 @@ public class PlayTests : HostTest
         for (int i = 0; i < 400 && Game.bGame; i++)
         {
             Run("wait 10");
-            if (Game.beer.activeSelf) Run(Game.beer.transform.position.x < Game.Player2.transform.position.x ? "press J" : "press L", "wait 10", "release J", "release L");
+            StepToBeer(Game.Player2, "J", "L");
         }
         Assert.True(Game.P2Hats > Game.P1Hats);
         Assert.Contains("gameOver: PLAYER 2 WINS", Run("wait 200", "show"));
@@ -193,7 +200,7 @@ public class PlayTests : HostTest
         {
             seen += Run("wait 10", "show");
             if (Game.Player1.activeHats > 0 && i % 5 == 0) Run("tap Space");
-            if (Game.beer.activeSelf) Run(Game.beer.transform.position.x < Game.Player1.transform.position.x ? "press A" : "press D", "wait 6", "release A", "release D");
+            StepToBeer(Game.Player1, "A", "D");
         }
         Assert.Contains("TutorialManager: " + text, seen);
         Assert.Contains("Good luck!", seen);
