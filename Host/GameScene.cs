@@ -179,10 +179,14 @@ namespace Host
         {
             ThrownItem item = (ThrownItem)Box(prefab, 30f, 30f, true).AddComponent(type);
             (item.itemType, item.speed, item.torque) = (itemType, speed, torque);
+            if (item is Dart)
+            {
+                // A dart is seen through its child sprite; its SuperSprite plays the dart's kind.
+                prefab.AddComponent<SuperSprite>();
+                new GameObject("sprite", typeof(MeshRenderer), typeof(PackedSprite)).transform.parent = prefab.transform;
+            }
             if (item is Dart || item is Hawk)
             {
-                if (item is Dart) prefab.AddComponent<SuperSprite>();
-                new GameObject("sprite", typeof(MeshRenderer), typeof(PackedSprite)).transform.parent = prefab.transform;
                 item.trailPrefab = Engine.Prefab(new GameObject("trail", typeof(MeshRenderer), typeof(Trail)));
                 item.prelineTrailPrefab = Engine.Prefab(new GameObject("prelineTrail", typeof(MeshRenderer), typeof(Trail)));
             }
