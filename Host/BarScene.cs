@@ -127,7 +127,7 @@ namespace Host
         /// <summary>The button that takes the focus when its screen part opens, by method.</summary>
         static readonly HashSet<string> FirstButtons = new HashSet<string>
         {
-            "Settings", "ModeScore", "DifficultyBronze", "ArcadeModeScore", "Level1", "Level4", "Ready3", "MoveDrag", "ControlsDone", "Keep", "CloseQuit",
+            "Settings", "ModeScore", "DifficultyBronze", "ArcadeModeScore", "Level1", "Level4", "Ready3", "SetICade", "ControlsDone", "Keep", "CloseQuit",
             "Rate", "CloseHatEarningMessage", "Gents", "Pack1", "Retry", "Rematch", "PauseGame",
         };
         /// <summary>Buttons that Start (Return) and Shift (LeftShift) press, by method.</summary>
@@ -350,6 +350,10 @@ namespace Host
             Buttons(title);
             SettingsSF settings = (SettingsSF)singles[typeof(SettingsSF)];
             settings.attractModeDelay = 60f;
+            // The credits roll through a window a little smaller than the screen, a full pass in about three minutes.
+            Credits credits = (Credits)singles[typeof(Credits)];
+            (credits.speed, credits.scrollList.viewableArea) = (5f, new Vector2(1600f, 900f));
+            foreach (GameObject prefab in new[] { credits.creditPrefab, credits.creditPrefabPicture }) prefab.GetComponentsInChildren<SpriteText>(true)[0].SetCharacterSize(40f);
             Characters(settings);
             Gameplay((GameManager)singles[typeof(GameManager)]);
             Shelves(settings);
@@ -474,6 +478,9 @@ namespace Host
                 GameObject parent = (GameObject)typeof(Title).GetField(screen).GetValue(title);
                 Button(Place(parent.transform, method), (MonoBehaviour)singles[target], method);
             }
+            // The first play's score panel has the end screen's way back to the title, and it takes the focus.
+            EndScore end = (EndScore)singles[typeof(EndScore)];
+            Button(end.FirstTime.transform, end, "MainMenu").GetComponent<ControllerButtons>().bFirstButton = true;
         }
 
         /// <summary>The part of the screen where a method's button sits, if ButtonPlaces names one.</summary>
@@ -491,10 +498,14 @@ namespace Host
             GameObject go = new GameObject(name);
             go.transform.parent = parent;
             var button = (AutoSpriteControlBase)go.AddComponent(control ?? typeof(UIButton));
-            ControllerButtons buttons = go.AddComponent<ControllerButtons>();
-            buttons.bFirstButton = FirstButtons.Contains(method);
-            buttons.bStartButton = StartButtons.Contains(method);
-            buttons.bBackButton = BackButtons.Contains(method);
+            // The ButtonManager navigates only the controls that it can press or slide; a radio is the mouse's alone.
+            if (!(button is UIRadioBtn))
+            {
+                ControllerButtons buttons = go.AddComponent<ControllerButtons>();
+                buttons.bFirstButton = FirstButtons.Contains(method);
+                buttons.bStartButton = StartButtons.Contains(method);
+                buttons.bBackButton = BackButtons.Contains(method);
+            }
             button.scriptWithMethodToInvoke = target;
             button.methodToInvoke = method;
             go.AddComponent<BoxCollider>();

@@ -777,7 +777,7 @@ public class GameManager : MonoBehaviour {
 			// else if we're running really fast, let's scale up res if possible to true-up graphics
 
 			Resolution[] AvailableResolutions = Screen.resolutions;
-			int resIndex = AvailableResolutions.Length - 2;
+			int resIndex = AvailableResolutions.Length;
 			for( int i = AvailableResolutions.Length - 1; i >= 0; i-- ) {
 				Resolution res = AvailableResolutions[i];
 
@@ -790,7 +790,7 @@ public class GameManager : MonoBehaviour {
 				resIndex--;
 			}
 
-			if( resIndex == ( AvailableResolutions.Length - 2 ) ) {
+			if( resIndex == AvailableResolutions.Length ) {
 				resIndex = AvailableResolutions.Length - 1;
 			}
 

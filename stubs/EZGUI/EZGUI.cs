@@ -1,5 +1,6 @@
 // Stand-in for the EZ GUI / Sprite Manager 2 asset: sprites keep their frame, animation and colour,
-// texts measure themselves, and controls invoke their method when pressed. Nothing is drawn.
+// texts measure themselves, controls invoke their method when pressed, and scroll lists place their
+// items by their scroll position. Nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -173,11 +174,38 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject
     }
 }
 
+/// <summary>
+/// A vertical list seen through a window of viewableArea's size, centred on the list: its items stand
+/// one under another, each as tall as its text, and ScrollPosition (0 the top of the list in view, 1
+/// its bottom; past either end is allowed) moves them. Items wholly outside the window are hidden.
+/// </summary>
 public class UIScrollList : MonoBehaviour
 {
     public List<IUIListObject> items = new List<IUIListObject>();
+    public Vector2 viewableArea;
     public float scrollPosition;
-    public float ScrollPosition { get { return scrollPosition; } set { scrollPosition = Mathf.Clamp01(value); } }
+    public float ScrollPosition { get { return scrollPosition; } set { scrollPosition = value; PositionItems(); } }
+
+    void PositionItems()
+    {
+        float length = 0f;
+        foreach (IUIListObject item in items) length += Height(item);
+        float top = viewableArea.y / 2f + scrollPosition * Mathf.Max(0f, length - viewableArea.y);
+        foreach (IUIListObject item in items)
+        {
+            float height = Height(item);
+            item.gameObject.transform.localPosition = new Vector3(0f, top - height / 2f, 0f);
+            item.gameObject.SetActive(top > -viewableArea.y / 2f && top - height < viewableArea.y / 2f);
+            top -= height;
+        }
+    }
+
+    static float Height(IUIListObject item)
+    {
+        SpriteText[] texts = item.gameObject.GetComponentsInChildren<SpriteText>(true);
+        return texts.Length == 0 ? 0f : texts[0].GetDisplayLineCount() * texts[0].characterSize;
+    }
+
     /// <summary>The item nearest the scroll position.</summary>
     public IUIListObject SnappedItem
     {
@@ -190,6 +218,7 @@ public class UIScrollList : MonoBehaviour
         if (entry == null) entry = item.AddComponent<UIListItemContainer>();
         item.transform.parent = transform;
         items.Add(entry);
+        PositionItems();
     }
     public void RemoveItem(int index, bool destroy)
     {

@@ -36,18 +36,19 @@ static class Fresh
 /// <summary>A test that drives the host's commands on the Bar scene, with prefs of its own.</summary>
 public abstract class HostTest : IDisposable
 {
-    protected readonly StringWriter output = new StringWriter();
-    readonly TextWriter console = Console.Out;
+    protected readonly StringWriter output = new StringWriter(), errors = new StringWriter();
+    readonly TextWriter console = Console.Out, consoleErrors = Console.Error;
     protected Host.Player player;
 
     protected HostTest()
     {
         Fresh.Start();
         Console.SetOut(output);
+        Console.SetError(errors);
         player = new Host.Player(output);
     }
 
-    public void Dispose() { Console.SetOut(console); }
+    public void Dispose() { Console.SetOut(console); Console.SetError(consoleErrors); }
 
     /// <summary>Runs each command and its frames; returns what they printed.</summary>
     protected string Run(params string[] commands)

@@ -167,6 +167,38 @@ public class MenuTests : HostTest
     }
 
     [Fact]
+    public void RunningFastStepsUpToTheHighestResolutionAndTheKeysStillMove()
+    {
+        Run("click Options", "click NextRes", "click NextRes", "click NextRes", "click NextRes", "click ApplyRes", "wait 2", "click Keep", "click Done", "wait 400", "tap W");
+        ButtonManager buttons = ButtonManager.Instance;
+        ControllerButtons first = buttons.currentButton;
+        Run("tap S");
+        Assert.NotSame(first, buttons.currentButton);
+        GameManager.Inst.OriginalResolution = new Vector2(1920f, 1080f);
+        var widths = new List<int> { Screen.width };
+        for (int i = 0; i < 1000; i++)
+        {
+            Run("wait 1");
+            if (Screen.width != widths.Last()) widths.Add(Screen.width);
+        }
+        Assert.Equal(new[] { 800, 1024, 1280, 1920 }, widths);
+        Assert.Empty(errors.ToString());
+    }
+
+    [Fact]
+    public void RadiosTakeClicksAndKeysPressEveryOptionsControlTheyReach()
+    {
+        Run("click Options", "wait 2", "click MoveCorners", "tap W");
+        Assert.Equal(eMoveType.Corners, GameManager.Inst.MoveMode);
+        foreach (AutoSpriteControlBase control in ButtonManager.Instance.buttons.ToArray())
+        {
+            ButtonManager.Instance.SetCurrentButton(control);
+            Run("tap Space", "tap Space");
+        }
+        Assert.Empty(errors.ToString());
+    }
+
+    [Fact]
     public void StoreSellsNothingUntilAPurchaseIsAwarded()
     {
         string shown = Run("click Buy", "wait 2", "show");

@@ -74,6 +74,19 @@ public class PlayTests : HostTest
     }
 
     [Fact]
+    public void FirstGameEndsOnAScorePanelWhoseMainMenuLeadsToChallenge()
+    {
+        Run("click Settings", "click ModeScore", "click SelectMax", "click Ready1", "wait 120", "tap Space", "wait 280");
+        Game.P1Lives = 1;
+        Game.LoseLife(false);
+        Assert.Contains("endScore: Facebook | P1>MainMenu | Your Score: 0", Run("wait 300", "show"));
+        Run("tap W", "tap Space", "wait 3");
+        Assert.Same(Title.gameObject, Title.currentScreen);
+        Run("click Settings", "wait 3");
+        Assert.Same(SettingsSF.GetInstance().challengeModeButton.transform, TutorialManager.Instance.newArrow.transform.parent);
+    }
+
+    [Fact]
     public void BoughtPicnicLevelPlays()
     {
         Game.AwardPurchase(IAPManager.EProductNames.IAP_PicnicLevel);

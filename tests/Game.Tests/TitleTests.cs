@@ -60,6 +60,20 @@ public class TitleTests : HostTest
     }
 
     [Fact]
+    public void CreditsRollAndWrapBackToTheTop()
+    {
+        string shown = Run("click Credits", "show");
+        Assert.Contains("Tobin Marsh", shown);
+        Assert.DoesNotContain("Kickstarters", shown);
+        shown = Run("wait 600", "show");
+        Assert.Contains("Kickstarters", shown);
+        Assert.DoesNotContain("Tobin Marsh", shown);
+        Title.credits.GetComponent<Credits>().scrollList.ScrollPosition = 1.014f;
+        Assert.Contains("Knight Jonas Altmann", Run("show"));
+        Assert.Contains("Tobin Marsh", Run("wait 30", "show"));
+    }
+
+    [Fact]
     public void ArcadeKeyTogglesSettingsAndSlashReloadsBar()
     {
         Run("tap M");
