@@ -188,15 +188,15 @@ public class UIScrollList : MonoBehaviour
 
     void PositionItems()
     {
+        List<float> heights = items.ConvertAll<float>(Height);
         float length = 0f;
-        foreach (IUIListObject item in items) length += Height(item);
+        foreach (float height in heights) length += height;
         float top = viewableArea.y / 2f + scrollPosition * Mathf.Max(0f, length - viewableArea.y);
-        foreach (IUIListObject item in items)
+        for (int i = 0; i < items.Count; i++)
         {
-            float height = Height(item);
-            item.gameObject.transform.localPosition = new Vector3(0f, top - height / 2f, 0f);
-            item.gameObject.SetActive(top > -viewableArea.y / 2f && top - height < viewableArea.y / 2f);
-            top -= height;
+            items[i].gameObject.transform.localPosition = new Vector3(0f, top - heights[i] / 2f, 0f);
+            items[i].gameObject.SetActive(top > -viewableArea.y / 2f && top - heights[i] < viewableArea.y / 2f);
+            top -= heights[i];
         }
     }
 
