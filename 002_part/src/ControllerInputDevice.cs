@@ -573,7 +573,7 @@ public class ControllerInputDevice : IInputDevice
     public virtual bool GetButtonPress(out KeyCode ButtonPressed, out string AxisNameUsed)
     {
         // Check the value of each key and return the first one that is pressed
-        for (int i = (int)KeyCode.None; i < (int)KeyCode.Joystick4Button19; ++i)
+        for (int i = (int)KeyCode.None; i <= (int)KeyCode.Joystick4Button19; ++i)
         {
             // Skip the generic joystick buttons, so only buttons
             //  of a specific joystick are reported
@@ -1028,8 +1028,9 @@ public class ControllerInputDevice : IInputDevice
 
     public virtual void InitDeviceType()
     {
-        // The list is rebuilt on every call, so names from an earlier call are not kept.
+        // The list and the bump are rebuilt on every call, so nothing from an earlier call is kept.
         ControllerNames = new List<string>();
+        BumpPlayerOneIndex = 0;
 
         Debug.Log("Initializing a controller device");
 

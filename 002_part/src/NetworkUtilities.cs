@@ -25,8 +25,9 @@ public class NetworkUtilities
 			if( TimeToMakeTheCall < NetworkUtilities.NetworkTime )
 			{
 				Type type = CallingObject.GetType();
-				// Looked up by name with the default binding, so only public methods are found.
-				MethodInfo RPCMethod = type.GetMethod( RPCFunction );
+				// Looked up by name and the parameters' types with the default binding, so only
+				// public methods are found, and of overloads the one these parameters fit.
+				MethodInfo RPCMethod = type.GetMethod( RPCFunction, Array.ConvertAll( ParamList, Param => Param.GetType() ) );
 				if( RPCMethod == null )
 				{
 					Debug.LogError( "The function " + RPCFunction + " on object " + CallingObject.ToString() + " with type " + type.ToString() + " could not be found while trying to execute over the network." );

@@ -157,7 +157,7 @@ public class NetworkedComponent : MonoBehaviour
         }
         else
         {
-            Invoke(RPCName, 0f);
+            GetType().GetMethod(RPCName).Invoke(this, args);
         }
     }
     
@@ -199,6 +199,9 @@ public class NetworkedComponent : MonoBehaviour
     //QUEUE RESEND
     public void AttemptResends()
     {
+        //Until the enable queue is processed a resend would be queued there again without its ID
+        if (bHasProcessedOnEnableQueue == false)
+            return;
         bool OldFromOnEnable = bFromOnEnableQueue;
         bFromOnEnableQueue = true;
         //We went without hearing back about these messages, so send them again
@@ -290,7 +293,7 @@ public class NetworkedComponent : MonoBehaviour
         NewEntry.CallingObject = CallingObject;
         NewEntry.RPCFunction = RPCFunction;
         NewEntry.ModeToUse = RPCModeToUse;
-        NewEntry.NetworkTimeToMakeTheCall = NetworkUtilities.CalculateDelayForRPCRequest(DelayBeforeCalling);
+        NewEntry.NetworkTimeToMakeTheCall = bFromOnEnableQueue ? DelayBeforeCalling : NetworkUtilities.CalculateDelayForRPCRequest(DelayBeforeCalling);       //From the enable queue the delay is already a network time
         NewEntry.FirstParam = FirstParam;
         NewEntry.SecondParam = SecondParam;
         NewEntry.ThirdParam = ThirdParam;

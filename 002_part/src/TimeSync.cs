@@ -107,19 +107,17 @@ public class TimeSync {
 	{
 		Log("Starting TimeSync");
 
+		// already running: the earlier thread is stopped, and waited for, before the reset below
+		if(bKeepSyncing)
+		{
+			Stop(true);
+		}
+
 		ResetTimeSyncData ();
 
 		NetworkUtilities.GetIP ();
 
         NetworkUtilities.GetDeviceName ();
-
-		// already running
-		if(bKeepSyncing)
-		{
-			// ResetTimeSyncData above has already cleared bKeepSyncing, so this branch cannot run.
-			// An earlier thread is stopped only by that flag clear, without waiting.
-			Stop(true);
-		}
 		
 		AppPort = PortToUse;
 		OtherPeer = PeerToSyncWith;

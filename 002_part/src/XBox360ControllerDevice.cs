@@ -61,9 +61,9 @@ public class XBox360ControllerDevice
 	public override bool GetButtonPress(out UnityEngine.KeyCode ButtonPressed,
 		out string AxisNameUsed)
 	{
-		// Scans every key code below Joystick4Button19, returning the first one pressed this
-		// frame; Joystick4Button19 itself is never reached.
-		for (int i = 0; i < (int)UnityEngine.KeyCode.Joystick4Button19; ++i)
+		// Scans every key code up to Joystick4Button19, returning the first one pressed this
+		// frame.
+		for (int i = 0; i <= (int)UnityEngine.KeyCode.Joystick4Button19; ++i)
 		{
 			// Codes 330 to 349 are skipped so presses are reported only by the joystick-numbered
 			// codes, never by the any-joystick range.

@@ -152,7 +152,7 @@ public class iCadeDevice : IInputDevice
 			iCadeStillA = 0;
 		}
 
-		// Player two uses buttons instead of the stick: C is up, Buttons[6] (G) is down and F is
+		// Player two uses buttons instead of the stick: C is up, Buttons[7] (H) is down and F is
 		// A. D and G give the right and left holds.
 		if( Buttons[2] == true )
 		{
@@ -170,8 +170,8 @@ public class iCadeDevice : IInputDevice
 			iCadeStillC = 0;
 		}
 
-		// iCadeStillH follows Buttons[6], the G button.
-		if( Buttons[6] == true )
+		// iCadeStillH follows Buttons[7], the H button.
+		if( Buttons[7] == true )
 		{
 			if( iCadeStillH == 0 )
 			{

@@ -80,7 +80,7 @@ public class iCadeManager
 	private void InternalUpdate()
 	{
 		char ch = ' ';
-		string s = string.Empty;
+		string s = Input.inputString;
 		while( s.Length > 0 )
 		{
 			// Letters are taken from the end. If one string holds both letters of a pair, the one

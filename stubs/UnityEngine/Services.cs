@@ -72,6 +72,8 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+        /// <summary>The letters typed this frame: those of the letter keys that went down.</summary>
+        public static string inputString { get { return string.Concat(down.Where(k => k >= KeyCode.A && k <= KeyCode.Z).Select(k => (char)k)); } }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         /// <summary>Unity's project axes and buttons are not set up here: unknown names read 0 and false.</summary>

@@ -75,6 +75,26 @@ public class InputTests
     }
 
     [Fact]
+    public void ICadeLettersPressThePlayerTwoButtons()
+    {
+        Fresh.Start();
+        iCadeManager.UseiCadeControls(true);
+        var cade = new iCadeDevice();
+
+        Input.Press(KeyCode.L);
+        Engine.Frame();
+        cade.Update();
+        Assert.True(cade.P2Down());
+
+        Input.Press(KeyCode.V);
+        Input.Press(KeyCode.K);
+        Engine.Frame();
+        cade.Update();
+        Assert.True(cade.P2LeftHold());
+        Assert.False(cade.P2Down());
+    }
+
+    [Fact]
     public void ControllerTriggerScrollsDownOnItsNegativeSide()
     {
         Fresh.Start();
