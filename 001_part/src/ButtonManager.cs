@@ -42,6 +42,7 @@ public class ButtonManager : MonoBehaviour
 	
 	bool bDirty;
 	bool bSlider;
+	bool bSlider2;
 	bool bScrollingItem;
 	
 	public bool ignoreNext;
@@ -258,14 +259,13 @@ public class ButtonManager : MonoBehaviour
 	
 	/// <summary>
 	/// Rebinds the main-list buttons after a popup closes, stopping early once start, back and
-	/// current are all set. startButton2 and backButton2 are set only if the loop gets to them
-	/// before then.
+	/// current are all set, and player 2's start and back where the screen has player 2 buttons.
 	/// </summary>
 	public void PopupClosed()
 	{
 		foreach(AutoSpriteControlBase autoButton in buttons)
 		{
-			if(startButton != null && backButton != null && currentButton != null) {
+			if(startButton != null && backButton != null && currentButton != null && (p2Buttons.Count == 0 || startButton2 != null && backButton2 != null)) {
 				return;
 			}
 			ControllerButtons button = autoButton.GetComponent<ControllerButtons>();
@@ -295,10 +295,12 @@ public class ButtonManager : MonoBehaviour
 		// detected.
 		bool popupMode = PopupMode;
 		if(currentButton == button) {
-			CurrentButtonDisabled(ref currentButton);
+			bSlider = false;
+			CurrentButtonDisabled(ref currentButton, pointer);
 		}
 		if(currentButton2 == button) {
-			CurrentButtonDisabled(ref currentButton2);
+			bSlider2 = false;
+			CurrentButtonDisabled(ref currentButton2, pointer2);
 		}
 		// Popup buttons are never in the main list, so each button is removed only from the lists
 		// it could be in.
@@ -416,15 +418,15 @@ public class ButtonManager : MonoBehaviour
 		}
 	}
 	
-	public void CurrentButtonDisabled(ref ControllerButtons currentButtonRef)
+	public void CurrentButtonDisabled(ref ControllerButtons currentButtonRef, GameObject pointerRef)
 	{
 		if(currentButtonRef != null && currentButtonRef.GetComponent<UIButton>()) {
 			currentButtonRef.GetComponent<UIButton>().SetControlState(UIButton.CONTROL_STATE.NORMAL);
 		}
 		currentButtonRef = null;
-		// Only player 1's pointer is hidden, even when it is player 2's button that is disabled.
-		if(pointer != null) {
-			pointer.SetActive(false);
+		// The pointer of the player whose button it was is hidden.
+		if(pointerRef != null) {
+			pointerRef.SetActive(false);
 		}
 	}
 	
@@ -603,33 +605,31 @@ public class ButtonManager : MonoBehaviour
 				}
 			}
 		}
-		// Player 2 shares the bSlider flag with player 1, so editing a slider affects both
-		// players' left and right input.
 		if(currentButton2 && GameManager.Inst.bController) {
 			if(InputManager.GetInstance().P2Left()) {
-				if(currentButton2.Left && !bSlider) {
+				if(currentButton2.Left && !bSlider2) {
 					SetCurrentButton(currentButton2.Left, 2);
 				}
 			}
 			else if(InputManager.GetInstance().P2Right()) {
-				if(currentButton2.Right && !bSlider) {
+				if(currentButton2.Right && !bSlider2) {
 					SetCurrentButton(currentButton2.Right, 2);
 				}
 			}
 			else if(InputManager.GetInstance().P2LeftHold()) {
-				if(bSlider) {
+				if(bSlider2) {
 					currentButton2.GetComponent<UISlider>().Value -= 1.0f * Time.deltaTime;
 				}
 			}
 			else if(InputManager.GetInstance().P2RightHold()) {
-				if(bSlider) {
+				if(bSlider2) {
 					currentButton2.GetComponent<UISlider>().Value += 1.0f * Time.deltaTime;
 				}
 			}
 			else if(InputManager.GetInstance().P2Up()) {
 				if(currentButton2.Up) {
-					if(bSlider) {
-						bSlider = false;
+					if(bSlider2) {
+						bSlider2 = false;
 						currentButton2.GetComponentInChildren<UIScrollKnob>().SetControlState(UIButton.CONTROL_STATE.NORMAL);
 					}
 					SetCurrentButton(currentButton2.Up, 2);
@@ -637,8 +637,8 @@ public class ButtonManager : MonoBehaviour
 			}
 			else if(InputManager.GetInstance().P2Down()) {
 				if(currentButton2.Down) {
-					if(bSlider) {
-						bSlider = false;
+					if(bSlider2) {
+						bSlider2 = false;
 						currentButton2.GetComponentInChildren<UIScrollKnob>().SetControlState(UIButton.CONTROL_STATE.NORMAL);
 					}
 					SetCurrentButton(currentButton2.Down, 2);
@@ -657,12 +657,12 @@ public class ButtonManager : MonoBehaviour
 					}
 				}
 				else {
-					if(bSlider) {
-						bSlider = false;
+					if(bSlider2) {
+						bSlider2 = false;
 						currentButton2.GetComponentInChildren<UIScrollKnob>().SetControlState(UIButton.CONTROL_STATE.NORMAL);
 					}
 					else {
-						bSlider = true;
+						bSlider2 = true;
 						currentButton2.GetComponentInChildren<UIScrollKnob>().SetControlState(UIButton.CONTROL_STATE.HIGHLIGHTED);
 					}
 				}

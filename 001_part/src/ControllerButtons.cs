@@ -112,11 +112,14 @@ public class ControllerButtons : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Assumes the ButtonManager instance still exists when this is disabled.
+	/// There is no manager to leave before it exists, or once it is destroyed at teardown.
 	/// </summary>
 	void OnDisable()
 	{
-		ButtonManager.Instance.Remove(this);
+		if(ButtonManager.Instance != null)
+		{
+			ButtonManager.Instance.Remove(this);
+		}
 	}
 
 }

@@ -20,12 +20,18 @@ public class DynamicSprite : MonoBehaviour
 	public void SetURL( string NewImageURL )
 	{
 		ImageURL = NewImageURL;
-		// A coroutine is started for each call. Update reads only the latest ImageLoader.
+		// A coroutine is started for each call. Update reads only the latest ImageLoader, and
+		// sets the new image once it is in.
+		bImageSet = false;
 		StartCoroutine( "LoadImage" );
 	}
 
 	IEnumerator LoadImage()
 	{
+		if ( ImageLoader != null )
+		{
+			ImageLoader.Dispose();
+		}
 		ImageLoader = new WWW(ImageURL);
 		Debug.Log( "Trying to load the image " + ImageURL );
 		yield return ImageLoader;

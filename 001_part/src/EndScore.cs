@@ -121,6 +121,9 @@ public class EndScore : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
             Vector3 startPos = new Vector3(youStacked.transform.position.x, youStacked.transform.position.y, hatPointPrefab.transform.position.z);
             Vector3 endPos = new Vector3(progressBar.transform.position.x, progressBar.transform.position.y, hatPointPrefab.transform.position.z);
+            // The hats still to count towards the hats in turn; the game's own total stays whole
+            // for the posts below.
+            int hatsLeft = GameManager.Inst.collectedHatsThisGame;
 
             for (int i = 0; i < GameManager.Inst.collectedHats.Count; i++)
             {
@@ -133,14 +136,14 @@ public class EndScore : MonoBehaviour
                     // The first hat only needs what is left after the starting progress. Example:
                     // 10 required, 3 at start, 12 this game gives 7 points.
                     earnedTowardsCurrentHat = Mathf.Min(
-                        GameManager.Inst.collectedHatsThisGame,
+                        hatsLeft,
                         GameManager.Inst.collectedHats[i].requiredHats - GameManager.Inst.currentHatGameStartProgress );
                 }
                 else
                 {
                     // Later hats start from zero, so they take up to their full requirement.
                     earnedTowardsCurrentHat = Mathf.Min(
-                        GameManager.Inst.collectedHatsThisGame,
+                        hatsLeft,
                         GameManager.Inst.collectedHats[i].requiredHats );
                 }
                 
@@ -176,8 +179,8 @@ public class EndScore : MonoBehaviour
                     runningTotalHats = 0;
                     progressBar.value = 0f;
                     // The hats spent on the unlocked hat are taken away, so the next hat counts
-                    // only the rest. This changes the shared game total.
-                    GameManager.Inst.collectedHatsThisGame -= earnedTowardsCurrentHat;
+                    // only the rest.
+                    hatsLeft -= earnedTowardsCurrentHat;
                     HatCollection.SetCurFrame(currentUnlockSprite, GameManager.Inst.collectedHats[i + 1].animFrame);
                 }
             }

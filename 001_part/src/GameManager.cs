@@ -293,8 +293,8 @@ public class GameManager : MonoBehaviour {
 					secondItemCurrentSpawnChance = Mathf.Clamp01(gm.BestScore () / SecondRange.y) * secondItemMaxSpawnChance; 
 				}
 				else { 
-					Mathf.Max(
-						(secondItemCurrentSpawnChance = secondItemCurrentSpawnChance * 1.2f), 
+					secondItemCurrentSpawnChance = Mathf.Max(
+						(secondItemCurrentSpawnChance * 1.2f), 
 						(Mathf.Clamp01(gm.BestScore () / SecondRange.y) * secondItemMaxSpawnChance)
 					);
 				}
@@ -305,8 +305,8 @@ public class GameManager : MonoBehaviour {
 					thirdItemCurrentSpawnChance = Mathf.Clamp01(gm.BestScore () / ThirdRange.y) * thirdItemMaxSpawnChance;
 				}
 				else { 
-					Mathf.Max(
-						(thirdItemCurrentSpawnChance = thirdItemCurrentSpawnChance * 1.2f), 
+					thirdItemCurrentSpawnChance = Mathf.Max(
+						(thirdItemCurrentSpawnChance * 1.2f), 
 						(Mathf.Clamp01(gm.BestScore () / ThirdRange.y) * thirdItemMaxSpawnChance)
 					);
 				}
@@ -846,7 +846,7 @@ public class GameManager : MonoBehaviour {
 			
 			Debug.Log("Arcade Mode "+((bArcade)?"On":"Off"));
 		}
-		if(Input.GetKeyDown(KeyCode.Alpha0)) {
+		if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.Alpha0)) {
 			Leaderboards.ClearHighScores();
 			PlayerPrefs.Save();
 		}

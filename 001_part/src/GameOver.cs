@@ -370,7 +370,7 @@ public class GameOver : MonoBehaviour
         AudioManager.Instance.Play("Whip", .30f);
 
         // A non-empty multiErrorMessage means the connection dropped. Rematch stays hidden and the
-        // popup is shown. ConnectionDroppedOkay restores the buttons once the popup is dismissed.
+        // popup is shown. ConnectionDroppedOkay shows the back button once the popup is dismissed.
         if (!string.IsNullOrEmpty(GameManager.Inst.multiErrorMessage))
         {
             rematchButton.SetActive(false);
@@ -479,7 +479,7 @@ public class GameOver : MonoBehaviour
     public void ConnectionDroppedOkay()
     {
         connectionLostPopup.SetActive(false);
-        rematchButton.SetActive(true);
+        rematchButton.SetActive(false);
         backButton.SetActive(true);
     }
 

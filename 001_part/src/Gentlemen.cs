@@ -101,6 +101,7 @@ public class Gentlemen : Entity {
     public bool bTouchBoost = false;
     public bool bForcedTouchMove = false;
     public bool bPreciseJumped = true;
+    private bool bRemotePreciseDrag;
 
     public Vector2 moveTouchPos;
 
@@ -378,9 +379,11 @@ public class Gentlemen : Entity {
                 bQueuedFullSync = false;
             } else {
                 // Seeding the value with the current position means that if the read does not
-                // change it, the inequality test in RemoteUpdate finds nothing to interpolate.
-                RemoteTargetPosition = transform.position;
+                // change it, the inequality test in RemoteUpdate finds nothing to interpolate. x
+                // travels as a fraction of spawnBound, as the writer's base values send it.
+                RemoteTargetPosition = NetworkTransformPosition( transform.position, true );
                 Stream.Serialize( ref RemoteTargetPosition );
+                RemoteTargetPosition = NetworkTransformPosition( RemoteTargetPosition, false );
                 Quaternion RotValue = transform.rotation;
                 Stream.Serialize( ref RotValue );
                 Stream.Serialize( ref bNetChange );
@@ -400,12 +403,13 @@ public class Gentlemen : Entity {
         if ( RemoteInterpTime > 0 ) {
             // RemoteInterpAdded holds the offset already applied, so each frame only the
             // difference is added. For example, if 2 has been applied and the new target is 3, x
-            // moves by 1. Only x is driven; y and z stay local.
-            Vector3 CurTarget = Vector3.Lerp( RemoteInterpStart, RemoteInterpTarget, RemoteInterpTime / 0.1f );
+            // moves by 1. The offset grows from none to the whole distance over the 0.1 s. Only x
+            // is driven; y and z stay local.
+            RemoteInterpTime -= Time.deltaTime;
+            Vector3 CurTarget = Vector3.Lerp( Vector3.zero, RemoteInterpTarget - RemoteInterpStart, 1f - RemoteInterpTime / 0.1f );
             Vector3 NewPosition = transform.position - RemoteInterpAdded + CurTarget;
             transform.position = new Vector3( NewPosition.x, transform.position.y, transform.position.z );
             RemoteInterpAdded = CurTarget;
-            RemoteInterpTime -= Time.deltaTime;
         }
 
         // This is skipped while the sentinel from OnEnable is still in place.
@@ -413,15 +417,19 @@ public class Gentlemen : Entity {
             if ( RemoteTargetPosition != transform.position ) {
                 RemoteInterpStart = transform.position;
                 RemoteInterpTarget = RemoteTargetPosition;
+                RemoteInterpAdded = Vector3.zero;
                 RemoteInterpTime = 0.1f;
             }
         }
 
         TimeTillNextSync -= Time.deltaTime;
 
-        // Once the precise hat selector closes, the pending precise jump is fired exactly once.
-        if ( !hatSelector.activeSelf && !bPreciseJumped ) {
-            bPreciseJumped = true;
+        // This copy's selector is never shown: the other side's drag clears bPreciseJumped, and
+        // its release, which sets it again, fires the jump here exactly once.
+        if ( !bPreciseJumped ) {
+            bRemotePreciseDrag = true;
+        } else if ( bRemotePreciseDrag ) {
+            bRemotePreciseDrag = false;
             P1Jump();
         }
 
@@ -748,7 +756,7 @@ public class Gentlemen : Entity {
             // A hat's collider stays off from spawn until the hat is within 5 units, so hats
             // sliding into place cannot be struck.
             if ( hats[ 0 ].collider.enabled == false ) {
-                if ( xDist < 5 ) {
+                if ( Mathf.Abs( xDist ) < 5 ) {
                     hats[ 0 ].collider.enabled = true;
                 }
             }
@@ -777,7 +785,7 @@ public class Gentlemen : Entity {
                 hats[ i ].transform.eulerAngles = Vector3.forward * hatMovingAngle * hatAngleDelta;
             }
             if ( hats[ i ].collider.enabled == false ) {
-                if ( xDist < 5 ) {
+                if ( Mathf.Abs( xDist ) < 5 ) {
                     hats[ i ].collider.enabled = true;
                 }
             }

@@ -33,14 +33,14 @@ public class HatInfo
 				return;
 			}
 			
-			// The excess is handed to FindNextUnavailable before this hat is capped, e.g.
-			// requiredHats 10 with a value of 13 passes on 3 and stores 10.
+			// This hat is capped before the excess is handed to FindNextUnavailable, so the search
+			// passes over it, e.g. requiredHats 10 with a value of 13 stores 10 and passes on 3.
 			if ( value > requiredHats )
 			{
+				this._hatProgress = requiredHats;
 				// If the value given made the progress for the hat higher than it is required, then add the extra hats to the next hat.
 				HatCollection.Instance.FindNextUnavailable( value - requiredHats );
 				GameManager.Inst.Unlock( this );
-				this._hatProgress = requiredHats;
 			}
 			else
 			{

@@ -269,7 +269,7 @@ public class MultiplayerManager : NetworkManager
 	{
 		if (bIsServer)
 		{
-			NetworkViewInst.RPC("InternalServerBringMeUpToDate", RPCMode.All, RequestingPlayerID);
+			InternalServerBringMeUpToDate(RequestingPlayerID);
 		}
 		else if (!bOffline)
 		{

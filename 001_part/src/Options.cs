@@ -147,9 +147,9 @@ public class Options : MonoBehaviour
 		// Widget values are pushed from GameManager on the next Update, not here.
 		lateEnable = true;
 		iCadeButtons.SetActive(false);
-		// iCade starts off each time the screen opens; the next Update restores it from the
-		// toggle, which was set from this value.
-		GameManager.Inst.iCade = false;
+		// iCade controls are off while the screen is open; the next Update sets the toggle from
+		// GameManager's value, and Done turns them back on from it.
+		iCadeManager.UseiCadeControls(false);
 	}
 
 	/// <summary>
@@ -219,7 +219,7 @@ public class Options : MonoBehaviour
 			// Button size stays blocked unless the Buttons move mode is selected.
 			blockButtonSize.SetActive(!moveButtons.Value);
 			blockSelect.SetActive(false);
-			blockSensitivity.SetActive(selectDrag.Value);
+			blockSensitivity.SetActive(!selectDrag.Value);
 		}
 		// iCade is enabled when StateNum is 0 and disabled otherwise, matching the inverted
 		// toggle.
@@ -234,7 +234,7 @@ public class Options : MonoBehaviour
 			moveDrag.Value = GameManager.Inst.MoveMode == eMoveType.Drag;
 			moveButtons.Value = GameManager.Inst.MoveMode == eMoveType.Buttons;
 			moveCorners.Value = GameManager.Inst.MoveMode == eMoveType.Corners;
-			selectButton.Value = !GameManager.Inst.PreciseHatSelection;
+			selectDrag.Value = !GameManager.Inst.PreciseHatSelection;
 			music.Value = GameManager.Inst.MusicVolume;
 			SFX.Value = GameManager.Inst.SFXVolume;
 			// Inverse of the mapping applied every frame below: ButtonSize 0.5..3.0 maps to slider

@@ -4,6 +4,12 @@ public class SFX : MonoBehaviour {
 	bool bStarted = false;
 	public GameObject followTarget;
 	
+	void OnEnable()
+	{
+		// A pooled effect starts over each time it is taken from the pool.
+		bStarted = false;
+	}
+	
 	void Update()
 	{
 		if (gameObject.audio.isPlaying == false)

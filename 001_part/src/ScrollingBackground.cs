@@ -26,7 +26,7 @@ public class ScrollingBackground : MonoBehaviour {
     {
         // The move target comes from the current x, so the tween must be started from startPos or
         // it will drift over time.
-        iTween.MoveTo(gameObject, iTween.Hash("x", transform.position.x - xDistance, "time", time, "easetype", iTween.EaseType.linear, "looptype", ((bLoop)?iTween.LoopType.loop:iTween.LoopType.none), "islocal", true));
+        iTween.MoveTo(gameObject, iTween.Hash("x", transform.localPosition.x - xDistance, "time", time, "easetype", iTween.EaseType.linear, "looptype", ((bLoop)?iTween.LoopType.loop:iTween.LoopType.none), "islocal", true));
     }
 	
 	void OnEnable()

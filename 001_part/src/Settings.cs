@@ -174,8 +174,10 @@ public class Settings : MonoBehaviour {
 		}
 		
 		// Reset here so that the counter matches the hidden store prompt each time the screen
-		// opens.
+		// opens, on the saved level rather than a locked one previewed before.
 		storeButtonState = 0;
+		bLevelNotAvailable = false;
+		levelStoreText[0].gameObject.SetActive(false);
 
 	}
 	
@@ -555,6 +557,11 @@ public class Settings : MonoBehaviour {
                         GameManager.Inst.level = eLevel.Cannon;
                         break;
                     }
+                case 2: // Picnic
+                    {
+                        GameManager.Inst.level = eLevel.Picnic;
+                        break;
+                    }
                 }
 
             }
@@ -570,7 +577,12 @@ public class Settings : MonoBehaviour {
                         GameManager.Inst.level = eLevel.Bar;
                         break;
                     }
-                case 4: // Picnic
+                case 4: // Cannon
+                    {
+                        GameManager.Inst.level = eLevel.Cannon;
+                        break;
+                    }
+                case 5: // Picnic
                     {
                         GameManager.Inst.level = eLevel.Picnic;
                         break;

@@ -461,9 +461,7 @@ public class SettingsSF : MonoBehaviour
             foreach(BTButton button in multiDisableButtons)
             {
                 button.collider.enabled = true;
-                // This call colours the first PackedSprite under this menu, not under the button
-                // in the loop, and it does so again on every pass.
-                GetComponentInChildren<PackedSprite>().Color = new Color(1f, 1f, 1f);
+                button.GetComponentInChildren<PackedSprite>().Color = new Color(1f, 1f, 1f);
             }
             foreach(GameObject gameObject in multiObjects)
             {
@@ -496,7 +494,7 @@ public class SettingsSF : MonoBehaviour
             foreach(BTButton button in multiDisableButtons)
             {
                 button.collider.enabled = true;
-                GetComponentInChildren<PackedSprite>().Color = new Color(1f, 1f, 1f);
+                button.GetComponentInChildren<PackedSprite>().Color = new Color(1f, 1f, 1f);
             }
             foreach(GameObject gameObject in multiObjects)
             {
@@ -559,10 +557,10 @@ public class SettingsSF : MonoBehaviour
 
         hatIndex = GameManager.Inst.lastHat;
 
-        // There are 20 hats per shelf, for example hat 27 opens shelf 1. A value of 40 or more
-        // leaves hatScreen as it was before.
+        // There are 20 hats per shelf, for example hat 27 opens shelf 1.
         if (hatIndex < 20) hatScreen = 0;
         else if (hatIndex < 40) hatScreen = 1;
+        else hatScreen = 2;
 
         // Drops the shelves 1200 units so the tween below can slide them back up to 0 after a 0.5
         // s delay. The selected hat sinks to y 200 and then springs back up to 416.33 once the
@@ -685,10 +683,8 @@ public class SettingsSF : MonoBehaviour
         {
             // Copying player 1's character first makes the loop run at least once, so player 2
             // always ends up with a different character. Random.Range with integers excludes the
-            // upper bound: the pool is 0–1 for levels 0 and 3, 2–4 for level 1, 5–7 for level 4,
-            // and 0–7 on the cabinet. For levels 2 and 5 off the cabinet nothing is drawn inside
-            // the loop, so it never ends; the same happens if player 1's character is the only
-            // value in the pool.
+            // upper bound: the pool is 0–1 for levels 0 and 3, 2–4 for level 1, 5–7 for level 4
+            // and the other levels, and 0–7 on the cabinet.
             GameManager.Inst.Player2.character = GameManager.Inst.Player1.character;
             while (GameManager.Inst.Player2.character == GameManager.Inst.Player1.character)
             {
@@ -702,7 +698,7 @@ public class SettingsSF : MonoBehaviour
                     {
                         GameManager.Inst.Player2.character = (eCharacter)UnityEngine.Random.Range(2, 5);
                     }
-                    else if (levelIndex == 4)
+                    else
                     {
                         GameManager.Inst.Player2.character = (eCharacter)UnityEngine.Random.Range(5, 8);
                     }
@@ -889,8 +885,7 @@ public class SettingsSF : MonoBehaviour
 
     /// <summary>
     /// A value of -1 means nothing is being earned. The star only appears when the earned hat is on
-    /// the shelf being shown: 0–19 on shelf 0, 20–39 on shelf 1. Hats of 40 or more are never
-    /// filtered out here.
+    /// the shelf being shown: 0–19 on shelf 0, 20–39 on shelf 1, 40 and up on shelf 2.
     /// </summary>
     public void SetCurrentEarning(int inHat)
     {
@@ -901,7 +896,7 @@ public class SettingsSF : MonoBehaviour
         }
         else
         {
-            if((inHat < 20 && hatScreen != 0) || (inHat >= 20 && inHat < 40 && hatScreen != 1))
+            if((inHat < 20 && hatScreen != 0) || (inHat >= 20 && inHat < 40 && hatScreen != 1) || (inHat >= 40 && hatScreen != 2))
             {
                 currentStar.SetActive(false);
                 return;
@@ -909,8 +904,6 @@ public class SettingsSF : MonoBehaviour
 
             HatInfo info = HatCollection.Instance.FindHat((eHat)inHat);
             currentStar.SetActive(true);
-            // FindMenuHat returns null when the hat is missing from the current list, and this
-            // line then throws.
             Vector3 pos = FindMenuHat(info.hatType).transform.position;
             // The star sits 50 units left of and 20 units above the hat, and keeps its own depth.
             currentStar.transform.position = new Vector3(pos.x - 50f, pos.y + 20f, currentStar.transform.position.z);

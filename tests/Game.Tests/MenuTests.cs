@@ -74,6 +74,19 @@ public class MenuTests : HostTest
     }
 
     [Fact]
+    public void AHatOnTheThirdShelfOpensThatShelfWithItsStar()
+    {
+        GameManager.Inst.lastHat = 50;
+        GameManager.Inst.earningHat = 45;
+        Run("click SettingsHat", "wait 90");
+        Assert.Equal(2, Setup.hatScreen);
+        Assert.True(Setup.currentStar.activeSelf);
+        Run("click PreviousHats", "wait 90");
+        Assert.False(Setup.currentStar.activeSelf);
+        Assert.Empty(errors.ToString());
+    }
+
+    [Fact]
     public void KeyboardMovesThroughTheMenusAndPressesButtons()
     {
         Run("tap W");
@@ -145,13 +158,17 @@ public class MenuTests : HostTest
         Assert.InRange(options.music.Value, 0.2f, 0.3f);
         Assert.Equal(options.music.Value / 2f, AudioManager.Instance.musicSource.volume, 3);
 
-        Run("click Done");
+        Run("click SetICade", "click Done", "tap W", "press D", "wait 5", "release D");
+        Assert.Empty(errors.ToString());
         Assert.Equal(options.music.Value, PlayerPrefs.GetFloat("Music"));
         Restart();
         Assert.Equal(eMoveType.Corners, GameManager.Inst.MoveMode);
         Run("click Options", "wait 2");
         Assert.True(Title.options.GetComponent<Options>().moveCorners.Value);
         Assert.InRange(GameManager.Inst.MusicVolume, 0.2f, 0.3f);
+        Run("click Done");
+        Assert.True(GameManager.Inst.iCade);
+        Assert.Equal(1, PlayerPrefs.GetInt("iCade"));
     }
 
     [Fact]
@@ -218,13 +235,16 @@ public class MenuTests : HostTest
     }
 
     [Fact]
-    public void TheEndScoreScreenOpensTheLeaderboardAndZeroClearsIt()
+    public void TheEndScoreScreenOpensTheLeaderboardAndZeroClearsItInADebugBuildOnly()
     {
         GameManager.Inst.P1Score = 40;
         Leaderboards.Inst.SubmitScore("Ada");
         Title.endScore.GetComponent<EndScore>().LeaderboardScreen();
         Assert.Contains("leaderboardScreen: Ada | 40", Run("wait 2", "show"));
         Run("click TitleScreen", "tap Alpha0");
+        Assert.True(PlayerPrefs.HasKey("HighScoresSimple0"));
+        Debug.isDebugBuild = true;
+        try { Run("tap Alpha0"); } finally { Debug.isDebugBuild = false; }
         Assert.False(PlayerPrefs.HasKey("HighScoresSimple0"));
     }
 }

@@ -166,16 +166,75 @@ public class PlayTests : HostTest
     {
         HatInfo earning = HatCollection.Instance.FindHat((eHat)Game.earningHat);
         Game.playedOnce = true;
-        earning.hatProgress = earning.requiredHats;
+        earning.hatProgress = earning.requiredHats - 1;
         Assert.False(HatCollection.Instance.AllEarned());
         Start("ModeScore", "Level4");
-        DrinkUntil(() => Game.Player1.activeHats > 0);
+        DrinkUntil(() => Game.collectedHatsThisGame > 1, 6000);
         Game.P1Lives = 1;
         DrinkUntil(() => !Game.bGame, 6000);
+        int stacked = Game.collectedHatsThisGame;
         Assert.Contains("You've unlocked the " + earning.hatName, Run("wait 500", "show"));
         Assert.Equal(earning.requiredHats, PlayerPrefs.GetInt("Hat" + (int)earning.hatType));
         Assert.NotEqual((int)earning.hatType, Game.earningHat);
         Assert.True(HatCollection.Instance.Available(earning.hatType));
+        Assert.Contains("stacked+" + stacked + "+hats", Run("click Tweet"));
+    }
+
+    [Fact]
+    public void ProgressPastTheRequirementGoesOnToTheNextHat()
+    {
+        HatInfo earning = HatCollection.Instance.FindHat((eHat)Game.earningHat);
+        Game.playedOnce = true;
+        earning.hatProgress = earning.requiredHats - 2;
+        Debug.isDebugBuild = true;
+        try { Run("tap Alpha3"); } finally { Debug.isDebugBuild = false; }
+        HatInfo next = HatCollection.Instance.FindHat((eHat)Game.earningHat);
+        Assert.NotSame(earning, next);
+        Assert.Equal(earning.requiredHats, earning.hatProgress);
+        Assert.Equal(3, next.hatProgress);
+        Assert.Single(Game.endMessages);
+    }
+
+    [Fact]
+    public void APlayerSeenOverTheNetworkGoesWhereTheOtherSideSaysHeIs()
+    {
+        Start("ModeScore", "Level4");
+        Gentlemen other = Game.Player1, seen = Game.Player2;
+        other.transform.position = seen.transform.position + new Vector3(60f, 0f, 0f);
+        var stream = new BitStream();
+        other.SerializeNetworkValues(stream);
+        typeof(BitStream).GetProperty("isReading").SetValue(stream, true);
+        seen.SerializeNetworkValues(stream);
+        for (int i = 0; i < 60; i++) seen.RemoteUpdate();
+        Assert.Equal(other.transform.position.x, seen.transform.position.x, 1);
+    }
+
+    [Fact]
+    public void TheOlderSetupScreenStartsTheLevelItShows()
+    {
+        Game.AwardPurchase(IAPManager.EProductNames.IAP_CannonLevel);
+        OpenOlderSetupScreen();
+        Assert.Contains("new levels available from the store", Run("click LevelRight", "wait 70", "click LevelRight", "wait 70", "show"));
+        Title.tutorial.SetActive(false);
+        Title.tutorial.SetActive(true);
+        Assert.DoesNotContain("new levels available from the store", Run("wait 2", "show"));
+        Run("click Ready", "wait 120");
+        Assert.True(Game.bStarting || Game.bGame);
+
+        Restart();
+        OpenOlderSetupScreen();
+        Run("click ModeRight", "wait 70", "click LevelRight", "wait 70", "click Ready", "wait 120");
+        Assert.True(Game.bFancyLevel);
+        Assert.Equal(eLevel.Cannon, Game.level);
+    }
+
+    /// <summary>The older setup screen, hidden on the tutorial object: no screen of the title opens it.</summary>
+    void OpenOlderSetupScreen()
+    {
+        Run("click Settings", "click TitleScreen");
+        Title.currentScreen.SetActive(false);
+        Title.tutorial.SetActive(true);
+        Title.currentScreen = Title.tutorial;
     }
 
     [Fact]
@@ -200,10 +259,7 @@ public class PlayTests : HostTest
     [InlineData(true, 31, "A carriage brings luggage, and a hat on top.")]
     public void TutorialStepsThroughItsTextsAndEnds(bool simple, int firstState, string text)
     {
-        Run("click Settings", "click TitleScreen");
-        Title.currentScreen.SetActive(false);
-        Title.tutorial.SetActive(true);
-        Title.currentScreen = Title.tutorial;
+        OpenOlderSetupScreen();
         Run(simple ? "wait 1" : "click ModeRight", "wait 70", "click Tutorial", "wait 120");
         Assert.Equal(simple ? 30 : 1, TutorialManager.tutorialState);
         Run("tap Space", "wait 300");
