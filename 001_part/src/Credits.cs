@@ -37,7 +37,7 @@ public class Credits : MonoBehaviour
         {
             // Restarting slightly below 0 lets the first header scroll in from off the edge
             // instead of popping in at the top.
-            scrollList.ScrollPosition = 0f - 0.015f;
+            scrollList.ScrollPosition = -0.015f;
         }
     }
 

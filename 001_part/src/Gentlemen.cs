@@ -249,7 +249,7 @@ public class Gentlemen : Entity {
 
         for ( int i = 0; i < buttons.Length; ++i ) {
             if ( buttons[ i ].gameObject.activeInHierarchy ) {
-                scale = (float) Mathf.Abs( buttons[ i ].transform.localScale.x );
+                scale = Mathf.Abs( buttons[ i ].transform.localScale.x );
                 // Menu zones use 0 for both left and bottom, so each one covers everything from
                 // the screen's left edge and bottom up to the button's right and top edges.
                 buttonZones.Add( new Vector4(

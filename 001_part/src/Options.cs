@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -223,7 +222,7 @@ public class Options : MonoBehaviour
 		}
 		// iCade is enabled when StateNum is 0 and disabled otherwise, matching the inverted
 		// toggle.
-		GameManager.Inst.iCade = ((iCade.StateNum != 0) ? false : true);
+		GameManager.Inst.iCade = iCade.StateNum == 0;
 	}
 
 	private void Update()
@@ -366,16 +365,14 @@ public class Options : MonoBehaviour
 		resPopup.SetActive(true);
 		// This timestamp is the start of the 16 second window checked in Update.
 		startResChange = Time.realtimeSinceStartup;
-		SnapToEdge[] array = UnityEngine.Object.FindObjectsOfType<SnapToEdge>();
-		foreach (SnapToEdge snapToEdge in array)
+		foreach (SnapToEdge snapToEdge in FindObjectsOfType<SnapToEdge>())
 		{
 			snapToEdge.Dirty();
 		}
 		// Stretch sizes are updated one frame after SnapToEdge is marked dirty, so the snapped
 		// positions settle first.
 		yield return null;
-		Stretch[] array2 = UnityEngine.Object.FindObjectsOfType<Stretch>();
-		foreach (Stretch stretch in array2)
+		foreach (Stretch stretch in FindObjectsOfType<Stretch>())
 		{
 			stretch.UpdateSize();
 		}
@@ -410,14 +407,12 @@ public class Options : MonoBehaviour
 		GameManager.Inst.SetScreenInfo();
 		UpdateResOptions();
 		resPopup.SetActive(false);
-		SnapToEdge[] array = UnityEngine.Object.FindObjectsOfType<SnapToEdge>();
-		foreach (SnapToEdge snapToEdge in array)
+		foreach (SnapToEdge snapToEdge in FindObjectsOfType<SnapToEdge>())
 		{
 			snapToEdge.Dirty();
 		}
 		yield return null;
-		Stretch[] array2 = UnityEngine.Object.FindObjectsOfType<Stretch>();
-		foreach (Stretch stretch in array2)
+		foreach (Stretch stretch in FindObjectsOfType<Stretch>())
 		{
 			stretch.UpdateSize();
 		}

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -32,9 +31,9 @@ public class Pickup : MonoBehaviour
 	public void Init()
 	{
 		bFalling = false;
-		base.rigidbody.useGravity = false;
-		base.collider.enabled = true;
-		base.rigidbody.velocity = Vector3.zero;
+		rigidbody.useGravity = false;
+		collider.enabled = true;
+		rigidbody.velocity = Vector3.zero;
 		// Range's int overload excludes the maximum, so cases 0-3 are all equally likely; the
 		// animation index matches the type.
 		switch (UnityEngine.Random.Range(0, 4))
@@ -85,16 +84,16 @@ public class Pickup : MonoBehaviour
 			}
 			GameManager.Inst.DeactivatePickup(this);
 		}
-		else if ((bool)other.GetComponent<Hat>() && !bFalling)
+		else if (other.GetComponent<Hat>() && !bFalling)
 		{
 			// A hat hit launches it left or right at random with a matching spin. The collider is
 			// turned off so it can't be collected while falling.
-			bool flag = UnityEngine.Random.Range(0, 2) == 0;
-			base.rigidbody.velocity = new Vector3((!flag) ? speed : (0f - speed), speed, 0f);
-			base.rigidbody.angularVelocity = new Vector3(0f, 0f, (!flag) ? torque : (0f - torque));
-			base.rigidbody.useGravity = true;
+			bool bLeft = UnityEngine.Random.Range(0, 2) == 0;
+			rigidbody.velocity = new Vector3(bLeft ? -speed : speed, speed, 0f);
+			rigidbody.angularVelocity = new Vector3(0f, 0f, bLeft ? -torque : torque);
+			rigidbody.useGravity = true;
 			bFalling = true;
-			base.collider.enabled = false;
+			collider.enabled = false;
 		}
 	}
 }

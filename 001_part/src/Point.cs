@@ -15,7 +15,7 @@ public class Point : MonoBehaviour
 
 	private void Awake()
 	{
-		startX = base.transform.position.x;
+		startX = transform.position.x;
 	}
 
 	private void Update()
@@ -24,16 +24,16 @@ public class Point : MonoBehaviour
 		{
 			// Translate acts in local space, so a rotated object oscillates along its own x axis
 			// while bounds are checked in world x.
-			base.transform.Translate(new Vector3(speed * Time.smoothDeltaTime, 0f, 0f));
-			if (base.transform.position.x > startX + distance / 2f)
+			transform.Translate(new Vector3(speed * Time.smoothDeltaTime, 0f, 0f));
+			if (transform.position.x > startX + distance / 2f)
 			{
 				bFlip = !bFlip;
 			}
 		}
 		else
 		{
-			base.transform.Translate(new Vector3((0f - speed) * Time.smoothDeltaTime, 0f, 0f));
-			if (base.transform.position.x < startX - distance / 2f)
+			transform.Translate(new Vector3(-speed * Time.smoothDeltaTime, 0f, 0f));
+			if (transform.position.x < startX - distance / 2f)
 			{
 				bFlip = !bFlip;
 			}

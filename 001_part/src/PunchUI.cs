@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -20,34 +19,34 @@ public class PunchUI : MonoBehaviour
 	public void ResetRotationTween()
 	{
 		// Clears any running tween and its rotation first, so punches never stack.
-		base.transform.rotation = Quaternion.identity;
-		if ((bool)GetComponent<iTween>())
+		transform.rotation = Quaternion.identity;
+		if (GetComponent<iTween>())
 		{
-			UnityEngine.Object.Destroy(GetComponent<iTween>());
+			Destroy(GetComponent<iTween>());
 		}
 	}
 
 	public void PunchLeft(float perc)
 	{
 		ResetRotationTween();
-		iTween.PunchRotation(base.gameObject, iTween.Hash("y", force * perc, "time", time * perc));
+		iTween.PunchRotation(gameObject, iTween.Hash("y", force * perc, "time", time * perc));
 	}
 
 	public void PunchRight(float perc)
 	{
 		ResetRotationTween();
-		iTween.PunchRotation(base.gameObject, iTween.Hash("y", (0f - force) * perc, "time", time * perc));
+		iTween.PunchRotation(gameObject, iTween.Hash("y", -force * perc, "time", time * perc));
 	}
 
 	private void OnDisable()
 	{
-		if ((bool)GetComponent<iTween>())
+		if (GetComponent<iTween>())
 		{
-			UnityEngine.Object.Destroy(GetComponent<iTween>());
+			Destroy(GetComponent<iTween>());
 		}
-		if ((bool)GetComponent<iTween>())
+		if (GetComponent<iTween>())
 		{
-			UnityEngine.Object.Destroy(GetComponent<iTween>());
+			Destroy(GetComponent<iTween>());
 		}
 	}
 }
