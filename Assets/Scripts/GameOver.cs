@@ -154,21 +154,21 @@ public class GameOver : MonoBehaviour
                 // Only the beaten difficulty's character is set to '1' and the rest are copied.
                 // Example: "0100" beaten on Easy becomes "1100". The hat is granted only when that
                 // character was still '0', so replaying a cleared difficulty unlocks nothing new.
-                if (((AI)GameManager.Inst.Player2.GetComponent<AI>()).diff == Difficulty.Easy && GameManager.Inst.P1Hats > GameManager.Inst.P2Hats)
+                if (GameManager.Inst.Player2.GetComponent<AI>().diff == Difficulty.Easy && GameManager.Inst.P1Hats > GameManager.Inst.P2Hats)
                 {
                     GameManager.Inst.levelChallenges[(int)GameManager.Inst.level] = "1" + levelChallenge.Substring(1, 3);
 
                     if (levelChallenge.Substring(0, 1) == "0")
                         unlockedChallengeHat = HatCollection.Instance.FindHat(GameManager.Inst.level, 0);
                 }
-                else if (((AI)GameManager.Inst.Player2.GetComponent<AI>()).diff == Difficulty.Medium && GameManager.Inst.P1Hats > GameManager.Inst.P2Hats)
+                else if (GameManager.Inst.Player2.GetComponent<AI>().diff == Difficulty.Medium && GameManager.Inst.P1Hats > GameManager.Inst.P2Hats)
                 {
                     GameManager.Inst.levelChallenges[(int)GameManager.Inst.level] = levelChallenge.Substring(0, 1) + "1" + levelChallenge.Substring(2, 2);
 
                     if (levelChallenge.Substring(1, 1) == "0")
                         unlockedChallengeHat = HatCollection.Instance.FindHat(GameManager.Inst.level, 1);
                 }
-                else if (((AI)GameManager.Inst.Player2.GetComponent<AI>()).diff == Difficulty.Hard && GameManager.Inst.P1Hats > GameManager.Inst.P2Hats)
+                else if (GameManager.Inst.Player2.GetComponent<AI>().diff == Difficulty.Hard && GameManager.Inst.P1Hats > GameManager.Inst.P2Hats)
                 {
                     GameManager.Inst.levelChallenges[(int)GameManager.Inst.level] = levelChallenge.Substring(0, 2) + "1" + levelChallenge.Substring(3, 1);
 
@@ -176,7 +176,7 @@ public class GameOver : MonoBehaviour
                         unlockedChallengeHat = HatCollection.Instance.FindHat(GameManager.Inst.level, 2);
 
                 }
-                else if (((AI)GameManager.Inst.Player2.GetComponent<AI>()).diff == Difficulty.Cheater && GameManager.Inst.P1Hats > GameManager.Inst.P2Hats)
+                else if (GameManager.Inst.Player2.GetComponent<AI>().diff == Difficulty.Cheater && GameManager.Inst.P1Hats > GameManager.Inst.P2Hats)
                 {
                     GameManager.Inst.levelChallenges[(int)GameManager.Inst.level] = levelChallenge.Substring(0, 3) + "1";
 

@@ -1345,25 +1345,25 @@ public class SettingsSF : MonoBehaviour
     /// </summary>
     public void DifficultyBronze()
     {
-        GameManager.Inst.Player2.GetComponent<AI>().diff = 0;
+        GameManager.Inst.Player2.GetComponent<AI>().diff = Difficulty.Easy;
         DifficultyReady();
     }
 
     public void DifficultySilver()
     {
-        GameManager.Inst.Player2.GetComponent<AI>().diff = 1;
+        GameManager.Inst.Player2.GetComponent<AI>().diff = Difficulty.Medium;
         DifficultyReady();
     }
 
     public void DifficultyGold()
     {
-        GameManager.Inst.Player2.GetComponent<AI>().diff = 2;
+        GameManager.Inst.Player2.GetComponent<AI>().diff = Difficulty.Hard;
         DifficultyReady();
     }
 
     public void DifficultyUltra()
     {
-        GameManager.Inst.Player2.GetComponent<AI>().diff = 3;
+        GameManager.Inst.Player2.GetComponent<AI>().diff = Difficulty.Cheater;
         DifficultyReady();
     }
 
