@@ -42,12 +42,11 @@ public class GenericSerializer : BaseSerializer
     /// </summary>
     protected override string[] GetSerializableParameters(DictionaryEntry entry)
     {
-        string[] array = new string[3];
-        array[0] = EscapeNonSeparators(entry.Key.ToString());
-        array[1] = EscapeNonSeparators(entry.Value.ToString());
-        string typeName = entry.Value.GetType().ToString();
-        array[2] = typeName;
-        return array;
+        string[] parameters = new string[3];
+        parameters[0] = EscapeNonSeparators(entry.Key.ToString());
+        parameters[1] = EscapeNonSeparators(entry.Value.ToString());
+        parameters[2] = entry.Value.GetType().ToString();
+        return parameters;
     }
 
     protected override DictionaryEntry GetEntryForParameters(string[] parameters)

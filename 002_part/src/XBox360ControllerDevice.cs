@@ -65,9 +65,9 @@ public class XBox360ControllerDevice
 		// frame.
 		for (int i = 0; i <= (int)UnityEngine.KeyCode.Joystick4Button19; ++i)
 		{
-			// Codes 330 to 349 are skipped so presses are reported only by the joystick-numbered
-			// codes, never by the any-joystick range.
-			if (i < 330 || i > 349)
+			// JoystickButton0 to JoystickButton19 are skipped so presses are reported only by the
+			// joystick-numbered codes, never by the any-joystick range.
+			if (i < (int)UnityEngine.KeyCode.JoystickButton0 || i > (int)UnityEngine.KeyCode.JoystickButton19)
 			{
 				if (UnityEngine.Input.GetKeyDown((UnityEngine.KeyCode)i))
 				{
@@ -102,12 +102,12 @@ public class XBox360ControllerDevice
 				UnityEngine.Input.GetAxis(axisName)) > 0.5f)
 			{
 				AxisNameUsed = axisName;
-				ButtonPressed = (UnityEngine.KeyCode)0;
+				ButtonPressed = UnityEngine.KeyCode.None;
 				return true;
 			}
 		}
 
-		ButtonPressed = (UnityEngine.KeyCode)0;
+		ButtonPressed = UnityEngine.KeyCode.None;
 		AxisNameUsed = string.Empty;
 		return false;
 	}
